@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class syvelinGui3dAnchorPoint : MonoBehaviour {
+
+	// the widget's main controller
+	private syvelinGui3dAnchorPointController	_controller = new syvelinGui3dAnchorPointController();
+	public syvelinIGui3dAnchorPointController	syvelinController { get { return _controller; } }
+	
+	#region UNITY
+	void Awake() {
+		useGUILayout = false;
+		_controller.onAwake(gameObject);
+	}
+	public void OnDestroy()	{
+		_controller.onDestroy();
+	}
+	// Use this for initialization
+	void Start () {	
+	}
+	// Update is called once per frame
+	void Update () {
+	}
+	void OnEnable() {
+	}
+	void OnDisable() {
+	}
+	#endregion
+}

@@ -1,0 +1,30 @@
+using UnityEngine;
+
+public class syvelinGui3dColor : MonoBehaviour {
+	
+	// the widget's main controller
+	private syvelinGui3dColorController	_controller = new syvelinGui3dColorController();
+	public syvelinIGui3dColorController	syvelinController { get { return _controller; } }
+	
+	#region UNITY
+	void Awake() {
+		useGUILayout = false;
+		_controller.onAwake(gameObject);
+	}
+	public void OnDestroy()	{
+		_controller.onDestroy();
+	}
+	// Use this for initialization
+	void Start () {
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	}
+	
+	void OnEnable() {
+	}
+	void OnDisable() {
+	}
+	#endregion
+}

@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class syvelinGui3dDimmer : MonoBehaviour {
+	
+	// the widget's main controller
+	private syvelinGui3dDimmerController	_controller = new syvelinGui3dDimmerController();
+	
+	public syvelinGui3dDimmerController syvelinController { get { return _controller; } }
+	
+	#region UNITY
+	void Awake() {
+		useGUILayout = false;
+		_controller.onAwake(gameObject);
+	}
+	public void OnDestroy()	{
+		_controller.onDestroy();
+	}
+	// Use this for initialization
+	void Start () {
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	}
+	
+	void OnEnable() {
+	}
+	void OnDisable() {
+	}
+	#endregion
+}

@@ -2,13 +2,7 @@ using System;
 using System.Collections.Generic;
 using syvelin;
 using syvelin.Unity;
-using syvelin.Char;
-using syvelin.Geom;
-using syvelin.Geom.Entity;
 using UnityEngine;
-using scgVisualisator;
-using Kim;
-using syvelin.Storage.Data;
 using syvelin.Eden;
 
 public class syvelinEdenSceneController : syvelinIEdenSceneController

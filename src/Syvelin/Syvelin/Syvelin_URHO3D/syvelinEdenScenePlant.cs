@@ -1,9 +1,7 @@
 using syvelin;
-using syvelin.Geom;
 using syvelin.Eden;
 using UnityEngine;
 using syvelin.Unity;
-using scgVisualisator;
 
 public class syvelinEdenScenePlant : MonoBehaviour
 {

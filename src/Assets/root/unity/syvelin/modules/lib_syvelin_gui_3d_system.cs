@@ -48,7 +48,7 @@ public class syvelinGui3dSystem
   private static     syvelinGui3dAtlas _generalIconsSelected  = null;
   private static     float         _fadeTime              = 1.0f;
 
-  public   enum ESkin { Quadera, Eve };
+  public   enum ESkin { Quadera, Eve, Native };
   private static  ESkin _eSkin = ESkin.Eve;
 
   private static     Font                  _font           = null;

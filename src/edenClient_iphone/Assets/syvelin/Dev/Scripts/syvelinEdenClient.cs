@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using syvelin.Eden.TcpClientEve;
 using syvelin;
 
 public class syvelinEdenClient : MonoBehaviour {

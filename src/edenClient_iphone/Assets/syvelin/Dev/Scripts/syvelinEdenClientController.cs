@@ -1,7 +1,6 @@
 using UnityEngine;
 using syvelin;
 using syvelin.Eden;
-using syvelin.Eden.TcpClientEve;
 
 public interface syvelinIEdenClientController {
 	DriverEve driver { get;}

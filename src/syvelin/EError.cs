@@ -1,0 +1,8 @@
+namespace syvelin
+{
+	public enum EError
+	{
+		NoError,
+		Failed
+	}
+}

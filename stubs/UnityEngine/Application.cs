@@ -1,0 +1,52 @@
+// Stand-in for Unity's engine: Application, Debug, Time, Screen, SystemInfo.
+using System;
+using System.IO;
+
+namespace UnityEngine
+{
+	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
+	public enum DeviceType { Unknown, Handheld, Console, Desktop }
+
+	public static partial class Application
+	{
+		public static void OpenURL(string url) { Console.Out.WriteLine("OpenURL " + url); }
+		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+		public static bool isEditor { get { return false; } }
+		// EDEN_USER_DATA if set, else <program folder>/UserData.
+		public static string persistentDataPath
+		{
+			get { return Environment.GetEnvironmentVariable("EDEN_USER_DATA") ?? Path.Combine(AppContext.BaseDirectory, "UserData"); }
+		}
+		public static string dataPath { get { return AppContext.BaseDirectory; } }
+		public static void Quit() { Player.Quit(); }
+	}
+
+	public static partial class SystemInfo
+	{
+		public static DeviceType deviceType { get { return DeviceType.Desktop; } }
+	}
+
+	public static partial class Debug
+	{
+		public static void Log(object message) { Console.Error.WriteLine(message); }
+		public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
+		public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
+	}
+
+	// Fixed frame time: each frame lasts 1/30 s.
+	public static partial class Time
+	{
+		public const float FrameTime = 1f / 30f;
+		public static float deltaTime { get { return FrameTime; } }
+		public static float time { get; internal set; }
+		public static int frameCount { get; internal set; }
+		public static float realtimeSinceStartup { get { return time; } }
+	}
+
+	// Screen size in pixels: 1024x768 unless the player sets it.
+	public static partial class Screen
+	{
+		public static int width { get; set; } = 1024;
+		public static int height { get; set; } = 768;
+	}
+}

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System.IO;
 
-// The start: the user data folder and the settings database.
+// The start: the user data folder, the settings database, the toolkit, then the Eden scene.
 public class syvelinEdenMain : MonoBehaviour {
 
 	void Awake() {
@@ -10,5 +10,11 @@ public class syvelinEdenMain : MonoBehaviour {
 		Directory.CreateDirectory(Globals.DirectoryUserData);
 		syvelin.Storage.Data.Setting.pathDb = Globals.DirectoryUserData + Globals.DirectorySeparatorChar + "settings.db";
 		syvelin.Storage.Data.Setting.Create();
+
+		syvelinGui3dSystem.Init();
+		syvelinGui3dSystem.SetSkin(syvelinGui3dSystem.ESkin.Eve);
+		syvelinGui3dSystem.BuildSharedResources();
+
+		gameObject.AddComponent<syvelinEdenScene>().syvelinController.autoConnect = true;
 	}
 }

@@ -1,0 +1,3 @@
+public interface syvelinIGui3dImageSnapshotController : syvelinIGui3dBaseController
+{
+}

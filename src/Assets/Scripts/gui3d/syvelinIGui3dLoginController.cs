@@ -1,0 +1,3 @@
+public interface syvelinIGui3dLoginController : syvelinIGui3dBaseController
+{
+}

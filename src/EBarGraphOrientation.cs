@@ -1,0 +1,1 @@
+public enum EBarGraphOrientation { Horizontal, Vertical }

@@ -1,0 +1,1 @@
+public enum EBarGraphVisual { Square, SquareIncrease, SquareDecrease, Circle }

@@ -1,0 +1,1 @@
+public enum EChartOrientation { Horizontal, Vertical }

@@ -1,0 +1,1 @@
+public enum EChartType { Column, AreaLine, Line, MixedLine }

@@ -1,0 +1,3 @@
+public class syvelinGui3dNodeController : syvelinGui3dWidgetController, syvelinIGui3dNodeController
+{
+}

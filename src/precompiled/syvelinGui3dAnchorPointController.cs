@@ -1,0 +1,3 @@
+public class syvelinGui3dAnchorPointController : syvelinGui3dWidgetController, syvelinIGui3dAnchorPointController
+{
+}

@@ -1,0 +1,3 @@
+public class syvelinGui3dBackgroundController : syvelinGui3dWidgetController, syvelinIGui3dBackgroundController
+{
+}

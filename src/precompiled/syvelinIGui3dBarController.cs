@@ -1,0 +1,7 @@
+// A title bar: a button at the left, one in the centre, one at the right
+public interface syvelinIGui3dBarController : syvelinIGui3dBaseController
+{
+	syvelinIGui3dButtonController left { get; }
+	syvelinIGui3dButtonController center { get; }
+	syvelinIGui3dButtonController right { get; }
+}

@@ -1,0 +1,5 @@
+public interface syvelinIGui3dDimmerController : syvelinIGui3dBaseController
+{
+	syvelinIGui3dButtonController switchOn { get; }
+	syvelinIGui3dButtonController switchOff { get; }
+}

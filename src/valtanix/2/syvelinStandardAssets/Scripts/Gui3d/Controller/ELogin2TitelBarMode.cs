@@ -1,0 +1,1 @@
+public enum ELogin2TitelBarMode { Normal, Back, Edit }

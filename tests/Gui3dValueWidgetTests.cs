@@ -1,0 +1,119 @@
+using System;
+using System.Globalization;
+using UnityEngine;
+using Xunit;
+
+// The toolkit's value widgets, created by syvelinGui3dSystem and driven by the player's input
+public class Gui3dValueWidgetTests : IDisposable
+{
+	public Gui3dValueWidgetTests()
+	{
+		Player.Reset();
+		syvelinGui3dSystem.Init();
+		syvelinGui3dSystem.SetSkin(syvelinGui3dSystem.ESkin.Eve);
+		Player.Frame();
+	}
+	public void Dispose() { Player.Reset(); }
+
+	static void Place(syvelinIGui3dItem item, Vector3 size)
+	{
+		item.size = size;
+		item.transform.position = new Vector3(-size.x * 0.5f, size.y * 0.5f, syvelinGui3dSystem.mainCamera.transform.position.z + 1f);
+		Player.Frame();
+	}
+	// the screen point at (u, v) of the item, from its top left corner
+	static string At(syvelinIGui3dItem item, float u, float v)
+	{
+		Vector3 p = syvelinGui3dSystem.mainCamera.syvelinCamera.WorldToScreenPoint(item.transform.TransformPoint(new Vector3(item.size.x * u, -item.size.y * v, 0f)));
+		return p.x.ToString(CultureInfo.InvariantCulture) + " " + p.y.ToString(CultureInfo.InvariantCulture);
+	}
+	static void Tap(syvelinIGui3dItem item) { Player.Execute("tap " + At(item, 0.5f, 0.5f)); }
+	static T Child<T>(syvelinIGui3dItem item, string name) where T : Component { return item.transform.Find(name).GetComponent<T>(); }
+
+	[Fact]
+	public void SliderDragSetsTheValueOnItsSteps()
+	{
+		syvelinIGui3dSliderController slider = syvelinGui3dSystem.Create3dSlider().syvelinController;
+		Place(slider.item, new Vector3(1.5f, 0.3f, 0f));
+		slider.min = 10f;
+		slider.max = 20f;
+		slider.step = 2f;
+		float reported = float.NaN;
+		slider.onChangedCallback += v => reported = v;
+
+		Player.Execute("drag " + At(slider.item, 0.1f, 0.5f) + " " + At(slider.item, 0.74f, 0.5f));
+		Assert.Equal(18f, slider.value);	// 17.4 on the steps of 2 from 10
+		Assert.Equal(18f, reported);
+		Assert.Equal("18", slider.text.text);
+	}
+
+	[Fact]
+	public void TunerStaysWithinMinAndMax()
+	{
+		syvelinIGui3dTunerController tuner = syvelinGui3dSystem.Create3dTuner().syvelinController;
+		Place(tuner.item, new Vector3(2f, 0.3f, 0f));
+		tuner.min = 5f;
+		tuner.max = 40f;
+		tuner.step = 0.5f;
+		tuner.suffix = "°C";
+		tuner.value = 39.5f;
+		tuner.Update();
+
+		Tap(tuner.add.item);
+		Tap(tuner.add.item);
+		Assert.Equal(40f, tuner.value);
+		Assert.Equal("40 °C", tuner.tuner.text.text);
+		Player.Execute("drag " + At(tuner.tuner.item, 0.5f, 0.5f) + " " + At(tuner.tuner.item, 0.005f, 0.5f));
+		Assert.Equal(5f, tuner.value);
+		Tap(tuner.sub.item);
+		Assert.Equal(5f, tuner.value);
+	}
+
+	[Fact]
+	public void TunerWeekKeepsTheValueOfEachHour()
+	{
+		syvelinIGui3dTunerWeekController week = syvelinGui3dSystem.Create3dTunerWeek().syvelinController;
+		Place(week.item, new Vector3(2.4f, 1.6f, 0f));
+		week.SetParameters(5, 40, 0.5f, "°C", null);
+		float[] values = new float[168];
+		for (int i = 0; i < values.Length; i++) { values[i] = 5f + i % 24; }
+		week.SetData(values);
+		syvelinIGui3dTunerController tuner = Child<syvelinGui3dTuner>(week.item, "_tuner").syvelinController;
+
+		Tap(Child<syvelinGui3dButton>(week.item, "day2").syvelinController.item);
+		Tap(Child<syvelinGui3dButton>(week.item, "hour5").syvelinController.item);
+		Assert.Equal(10f, tuner.value);
+		Tap(tuner.add.item);	// not in edit mode
+		Assert.Equal(10f, week.hoursWeekValues[2 * 24 + 5]);
+
+		Tap(week.btnEdit.item);
+		Assert.True(week.edit);
+		Tap(tuner.add.item);
+		Assert.Equal(10.5f, week.hoursWeekValues[2 * 24 + 5]);
+		Assert.Equal(10f, week.hoursWeekValues[1 * 24 + 5]);
+		Assert.Equal(11f, week.hoursWeekValues[2 * 24 + 6]);
+
+		Tap(Child<syvelinGui3dButton>(week.item, "day1").syvelinController.item);
+		Assert.Equal(10f, tuner.value);
+		Tap(Child<syvelinGui3dButton>(week.item, "day2").syvelinController.item);
+		Assert.Equal(10.5f, tuner.value);
+		Assert.StartsWith("Wed 05:00", tuner.tuner.text.text);
+	}
+
+	[Fact]
+	public void ColorPickerReportsThePickedColor()
+	{
+		syvelinIGui3dColorController picker = syvelinGui3dSystem.Create3dColor().syvelinController;
+		Place(picker.item, new Vector3(1f, 1.2f, 0f));
+		Color down = Color.clear, up = Color.clear;
+		picker.onChangeDownCallback += c => down = c;
+		picker.onChangeUpCallback += c => up = c;
+
+		Player.Execute("tap " + At(Child<syvelinGui3dButton>(picker.item, "_map").syvelinController.item, 0.5f, 0.25f));
+		// the cyan hue, halfway from white
+		Assert.Equal(0.5f, up.r, 1);
+		Assert.Equal(1f, up.g, 1);
+		Assert.Equal(1f, up.b, 1);
+		Assert.Equal(up, down);
+	}
+}

@@ -1,0 +1,154 @@
+using UnityEngine;
+using Xunit;
+
+// The toolkit's list, tab list, text field and message box, driven by the player's input
+public class Gui3dWidgetTests
+{
+	public Gui3dWidgetTests()
+	{
+		Player.Reset();
+		syvelinGui3dSystem.Init();
+		syvelinGui3dSystem.SetSkin(syvelinGui3dSystem.ESkin.Eve);
+	}
+
+	static syvelinGui3dList CreateList(int count)
+	{
+		syvelinGui3dList list = syvelinGui3dSystem.Create3dList();
+		syvelinIGui3dListController ctrl = list.syvelinIGui3dListController;
+		ctrl.size = new Vector3(0.5f, 0.5f, 0f);
+		ctrl.scrollVertical = true;
+		for (int i = 0; i < count; i++)
+		{
+			syvelinGui3dButton btn = syvelinGui3dSystem.Create3dButton();
+			btn.name = "item" + i;
+			btn.syvelinController.item.size = new Vector3(0.5f, 0.4f, 0f);
+			ctrl.AddGui3dItem(btn.syvelinController.item, new Vector3(0f, ctrl.driverSize.y, 0f), new Vector3(0.5f, 0.4f, 0f));
+		}
+		ctrl.ForceUpdate();
+		return list;
+	}
+
+	[Fact]
+	public void TappedListItemIsSelectedUnderTheCursor()
+	{
+		syvelinGui3dList list = CreateList(3);
+		syvelinIGui3dListController ctrl = list.syvelinIGui3dListController;
+		Transform driver = list.transform.Find("syvelinGui3dDriver");
+		syvelinIGui3dItem selected = null;
+		ctrl.onSelectionChangeCallback += (sender, oSelected, lost) => selected = oSelected;
+		Assert.Null(driver.GetComponentInChildren<syvelinGui3dBackground>());
+
+		Player.Execute("tap item1");
+
+		Assert.Equal(1, ctrl.selectedIndex);
+		Assert.Same(ctrl.children[1], selected);
+		Vector3 cursor = driver.GetComponentInChildren<syvelinGui3dBackground>().transform.localPosition;
+		Assert.Equal(0f, cursor.x, 3);
+		Assert.Equal(-0.4f, cursor.y, 3);
+	}
+
+	[Fact]
+	public void DraggedListComesBackInsideItsRange()
+	{
+		syvelinGui3dList list = CreateList(3);
+		Transform driver = list.transform.Find("syvelinGui3dDriver");
+		Camera cam = syvelinGui3dSystem.mainCamera.syvelinCamera;
+		Vector3 a = cam.WorldToScreenPoint(list.syvelinIGui3dListController.children[0].bounds.center);
+		Vector3 b = cam.WorldToScreenPoint(list.syvelinIGui3dListController.children[0].bounds.center + new Vector3(0f, 2f, 0f));
+
+		Player.Execute(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag {0} {1} {2} {3}", a.x, a.y, b.x, b.y));
+		Assert.True(driver.localPosition.y > 0.7f);
+		Player.Execute("frames 30");
+
+		Assert.Equal(0.7f, driver.localPosition.y, 3);	// 3 items of 0.4 in 0.5
+	}
+
+	[Fact]
+	public void TappedTabShowsItsContentAndRaisesTabChange()
+	{
+		syvelinIGui3dTabListController ctrl = syvelinGui3dSystem.Create3dTabList().syvelinIGui3dTabListController;
+		ctrl.size = new Vector3(1f, 1f, 0f);
+		ctrl.tabsList.scrollHorizontal = true;
+		syvelinIGui3dItem[] contents = new syvelinIGui3dItem[2];
+		for (int i = 0; i < 2; i++)
+		{
+			syvelinGui3dButton tab = syvelinGui3dSystem.Create3dButton();
+			tab.name = "tab" + i;
+			ctrl.AddGui3dItem(tab.syvelinController.item, new Vector3(0.5f, 0f, 0f), 0.8f);
+			contents[i] = syvelinGui3dSystem.Create3dBackground().syvelinController.item;
+			ctrl.AddGui3dItemToTab(contents[i], tab.syvelinController.item);
+		}
+		ctrl.ForceUpdate();
+		ctrl.tabsList.SelectItemByIndex(0);
+		syvelinIGui3dItem shown = null, hidden = null;
+		ctrl.onTabChangeCallback += (sender, selected, lost) => { shown = selected; hidden = lost; };
+
+		Player.Execute("tap tab1");
+
+		Assert.Same(contents[1], shown);
+		Assert.Same(contents[0], hidden);
+		Assert.True(contents[1].isActive);
+		Assert.False(contents[0].isActive);
+		Assert.Same(contents[1], ctrl.Get3dItemTab(ctrl.tabsList.selectedItem));
+	}
+
+	static syvelinIGui3dTextController CreateField(string text)
+	{
+		syvelinIGui3dTextController field = syvelinGui3dSystem.Create3dText().syvelinController;
+		field.item.gameObject.name = "field";
+		field.item.size = new Vector3(1f, 0.2f, 0f);
+		field.text.editable = true;
+		field.text.text = text;
+		field.Update();
+		return field;
+	}
+
+	[Fact]
+	public void TypedTextEndsInTheField()
+	{
+		syvelinIGui3dTextController field = CreateField(string.Empty);
+		int began = 0, ended = 0;
+		field.onEditBeginCallback += t => began++;
+		field.onEditEndCallback += t => ended++;
+
+		Player.Execute("tap field");
+		Player.Execute("type hello");
+		Assert.Equal(1, began);
+		Assert.Equal("hello", field.text.text);
+		Assert.Equal(0, ended);
+		Player.Execute("key return");
+
+		Assert.Equal(1, ended);
+		Assert.Equal("hello", field.text.text);
+	}
+
+	[Fact]
+	public void CancelledEditRestoresTheText()
+	{
+		syvelinIGui3dTextController field = CreateField("old");
+		int cancelled = 0;
+		field.onEditCancelCallback += t => cancelled++;
+
+		Player.Execute("tap field");
+		Player.Execute("type new");
+		Player.Execute("key escape");
+
+		Assert.Equal(1, cancelled);
+		Assert.Equal("old", field.text.text);
+	}
+
+	[Fact]
+	public void MessageBoxShowsItsButtonsAndCallsBackTheTappedOne()
+	{
+		int pressed = -1;
+		syvelinGui3dSystem.ShowMessageBox("Delete it?", false, 1 | 4, "No", "Maybe", "Yes", (sender, button) => pressed = button);
+
+		string screen = Player.Execute("dump");
+		Assert.Contains("text=\"Delete it?\"", screen);
+		Assert.Contains("text=\"Yes\"", screen);
+		Assert.DoesNotContain("Maybe", screen);
+		Player.Execute("tap _buttonRight");
+
+		Assert.Equal(2, pressed);
+	}
+}

@@ -98,12 +98,12 @@ public static class syvelin3dMeshBuilder
 		int k = 0;
 		for (int i = 0; i < barsCount; i++)
 		{
-			x += spaces[i] * canvas.x;
-			float w = widths[i] * canvas.x, y = 0f;
+			x += spaces[i] * canvas.y;
+			float w = widths[i] * canvas.y, y = 0f;
 			for (int s = 0; s < steps[i]; s++, k++)
 			{
-				float h = stepsHeight[k] * canvas.y;
-				quad(v, c, t, new Vector3(x, y, 0f), new Vector3(x, y + h, 0f), new Vector3(x + w, y, 0f), new Vector3(x + w, y + h, 0f), stepsColors[k], stepsColors[k]);
+				float h = stepsHeight[k] * canvas.x;
+				quad(v, c, t, new Vector3(y, -x, 0f), new Vector3(y + h, -x, 0f), new Vector3(y, -x - w, 0f), new Vector3(y + h, -x - w, 0f), stepsColors[k], stepsColors[k]);
 				y += h;
 			}
 			x += w;
@@ -116,15 +116,15 @@ public static class syvelin3dMeshBuilder
 	{
 		float maxX = 0f;
 		foreach (Vector3 q in p) maxX = Mathf.Max(maxX, Mathf.Abs(q.x));
-		float sx = maxX > 0f ? canvas.x / maxX : 0f;
-		Vector3 half = new Vector3(0f, LINE_WIDTH * 0.5f, 0f);
+		float sx = maxX > 0f ? canvas.y / maxX : 0f;
+		Vector3 half = new Vector3(LINE_WIDTH * 0.5f, 0f, 0f);
 		List<Vector3> v = new List<Vector3>();
 		List<Color> c = new List<Color>();
 		List<int> t = new List<int>();
 		for (int i = 0; i + 1 < p.Length; i += step)
 		{
-			Vector3 a = new Vector3(p[i].x * sx, p[i].y * canvas.y, 0f), b = new Vector3(p[i + 1].x * sx, p[i + 1].y * canvas.y, 0f);
-			if (area) quad(v, c, t, new Vector3(a.x, 0f, 0f), a, new Vector3(b.x, 0f, 0f), b, colors[i], colors[i + 1]);
+			Vector3 a = new Vector3(p[i].y * canvas.x, -p[i].x * sx, 0f), b = new Vector3(p[i + 1].y * canvas.x, -p[i + 1].x * sx, 0f);
+			if (area) quad(v, c, t, new Vector3(0f, a.y, 0f), a, new Vector3(0f, b.y, 0f), b, colors[i], colors[i + 1]);
 			else quad(v, c, t, a - half, a + half, b - half, b + half, colors[i], colors[i + 1]);
 		}
 		return set(mesh, v, c.ToArray(), t.ToArray(), canvas.x, canvas.y);

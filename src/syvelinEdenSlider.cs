@@ -130,6 +130,9 @@ public class syvelinEdenSlider : MonoBehaviour
     void refresh_gui()
     {
         // the value under the icon
+        Color textColor = _btn.text.color;
+        textColor.a = 1f;
+        _btn.text.color = textColor;
         _btn.text.text = _value.ToString("0.#");
         _btn.text.Update();
 

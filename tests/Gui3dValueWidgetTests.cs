@@ -116,4 +116,34 @@ public class Gui3dValueWidgetTests : IDisposable
 		Assert.Equal(1f, up.b, 1);
 		Assert.Equal(up, down);
 	}
+
+	[Fact]
+	public void ChartFedBarsDrawsOneColumnPerBar()
+	{
+		syvelinIGui3dChartController chart = syvelinGui3dSystem.Create3dChart().syvelinController;
+		Place(chart.item, new Vector3(2f, 1f, 0f));
+		string bar = "{{\"w\":\"0.2\",\"x\":\"0.1\",\"steps\":[\"{0}\"],\"rgba\":[\"FF0000FF\"]}}";
+		chart.BuildFromJsonData("{\"data\":[{\"name\":\"c\",\"type\":\"column\",\"min\":\"0\",\"max\":\"1\",\"bg_rgba\":\"00000000\",\"bars\":["
+			+ string.Format(bar, "0.25") + "," + string.Format(bar, "0.5") + "," + string.Format(bar, "0.75") + "]}]}");
+
+		// the columns in the chart's item: side by side, standing on its bottom edge, as high as their values
+		Vector3[] v = chart.meshChart.gameObject.GetComponent<MeshFilter>().mesh.vertices;
+		Assert.Equal(3 * 4, v.Length);
+		Vector3 size = chart.item.size;
+		float previousRight = 0f;
+		for (int i = 0; i < 3; i++)
+		{
+			float left = float.MaxValue, right = float.MinValue, top = float.MinValue, bottom = float.MaxValue;
+			for (int k = i * 4; k < i * 4 + 4; k++)
+			{
+				Vector3 q = chart.item.transform.InverseTransformPoint(chart.meshChart.transform.TransformPoint(v[k]));
+				left = Mathf.Min(left, q.x); right = Mathf.Max(right, q.x);
+				bottom = Mathf.Min(bottom, q.y); top = Mathf.Max(top, q.y);
+			}
+			Assert.True(left >= previousRight - 1e-4f && right <= size.x + 1e-4f);
+			Assert.Equal(-size.y, bottom, 3);
+			Assert.Equal(0.25f * (i + 1) * size.y, top - bottom, 3);
+			previousRight = right;
+		}
+	}
 }

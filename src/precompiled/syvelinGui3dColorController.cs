@@ -2,7 +2,8 @@ using UnityEngine;
 
 // A colour picker: a map of the hues (left to right) from white (top) through the pure hue (middle) to black (bottom),
 // a cursor on the picked colour, and a black and a white button under the map.
-// Touching the map reports the colour: down, every move, then up.
+// Touching the map reports the colour: onChangeCallback on every change, and first onChangeDownCallback / onChangeUpCallback
+// when the finger goes down / up.
 public class syvelinGui3dColorController : syvelinGui3dWidgetController, syvelinIGui3dColorController
 {
 	static Texture2D						s_map;
@@ -66,8 +67,8 @@ public class syvelinGui3dColorController : syvelinGui3dWidgetController, syvelin
 		_map.item.mesh.color = Color.white;
 		_map.item.mesh.texture = s_map;
 		_map.item.selectionCallbacks.onDownCallback += delegate { pick(onChangeDownCallback); };
-		_map.item.selectionCallbacks.onMoveCallback += delegate { pick(onChangeCallback); };
-		_map.item.selectionCallbacks.onDragCallback += delegate { pick(onChangeCallback); };
+		_map.item.selectionCallbacks.onMoveCallback += delegate { pick(null); };
+		_map.item.selectionCallbacks.onDragCallback += delegate { pick(null); };
 		_map.item.selectionCallbacks.onUpCallback += delegate { pick(onChangeUpCallback); };
 
 		_cursor = create_button("_cursor");
@@ -109,6 +110,8 @@ public class syvelinGui3dColorController : syvelinGui3dWidgetController, syvelin
 		if (_baseItem.readOnly) { return; }
 		_pick = syvelinGui3dSliderController.PointerInItem(_map.item);
 		update_presentation();
-		if (callback != null) { callback(ColorAt(_pick)); }
+		Color color = ColorAt(_pick);
+		if (callback != null) { callback(color); }
+		if (onChangeCallback != null) { onChangeCallback(color); }
 	}
 }

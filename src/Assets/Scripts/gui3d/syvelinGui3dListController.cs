@@ -44,7 +44,7 @@ public class syvelinGui3dListController : syvelinIGui3dListController
 	{
 		_baseItem = oItem;
 		_driver = oDriver.transform;
-		_driver.localPosition = new Vector3(0f, 0f, -0.01f);	// the children in front of the list
+		_driver.localPosition = new Vector3(0f, 0f, -0.05f);	// the children (and what they keep behind them) in front of the list
 		_cursor = oCursor;
 		_cursor.isInteractive = false;
 		_cursor.mesh.color = syvelinGui3dSystem.cursorColor;

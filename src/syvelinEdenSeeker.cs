@@ -180,7 +180,7 @@ public class syvelinEdenSeeker : MonoBehaviour
             _background.item.mesh.isTrasparent = true;
         }
 
-        if (_edenControllerPrev.waitingResponse || _edenControllerNext.waitingResponse)
+        if ((_state == 0 ? _edenControllerPrev : _edenControllerNext).waitingResponse)
             waiting_state();
         else
             refresh_gui();

@@ -133,7 +133,7 @@ public class syvelinEdenSlider : MonoBehaviour
         Color textColor = _btn.text.color;
         textColor.a = 1f;
         _btn.text.color = textColor;
-        _btn.text.text = _value.ToString("0.#");
+        _btn.text.text = _value.ToString("0.##");
         _btn.text.Update();
 
         syvelinGui3dMeshGraphicState oState = _btn.item.mesh.GetGraphicState(0);

@@ -23,7 +23,8 @@ namespace syvelin.Eden
 		private NetworkStream m_out;
 		private readonly object m_lock = new object();
 
-		public string remoteAddress { get { return ((IPEndPoint)m_socket.Client.RemoteEndPoint).Address.ToString(); } }
+		// an IPv4 peer as such (the socket is dual-mode)
+		public string remoteAddress { get { IPAddress a = ((IPEndPoint)m_socket.Client.RemoteEndPoint).Address; return (a.IsIPv4MappedToIPv6 ? a.MapToIPv4() : a).ToString(); } }
 
 		public void Open(string host, int port)
 		{

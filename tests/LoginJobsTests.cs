@@ -13,7 +13,7 @@ using Xunit;
 // against the gateway stand-in on 127.0.0.1:18000 (the port that syvelinEdenSceneController connects to).
 public class LoginJobsTests : IDisposable
 {
-	const string USER = "admin", PASSWORD = "secret", SERIAL = "EVE0001", NOWHERE = "127.0.0.2";
+	const string USER = "demomap", PASSWORD = "secret", SERIAL = "EVE0001", NOWHERE = "127.0.0.2";
 	readonly string m_dir = Path.Combine(Path.GetTempPath(), "eden-login-" + Guid.NewGuid().ToString("N"));
 	readonly EveServer.Gateway m_gateway;
 
@@ -70,6 +70,9 @@ public class LoginJobsTests : IDisposable
 			Player.Execute("frames 5");
 		}
 	}
+
+	// The plant is built: its last item, the logout button, is there and the login list is hidden
+	static bool Built() { return GameObject.Find("Logout") != null && GameObject.Find("m_loginView") == null; }
 
 	static syvelinIGui3dLogin2ItemController Login(string name)
 	{
@@ -129,7 +132,7 @@ public class LoginJobsTests : IDisposable
 		Type("_txtHostValue", 0, "127.0.0.1");
 		Type("_txtUserValue", 0, USER);
 		Type("_txtPasswordValue", 0, PASSWORD);
-		Run("tap _bgColor", "drag 400 400 420 400", "tap _bgColor", "tap _bgColorText", "drag 300 600 305 600", "tap _bgColorText");
+		Run("tap _bgColor", "tap 400 400", "tap _bgColor", "tap _bgColorText", "tap 600 500", "tap _bgColorText");
 		Run("tap _bgImage", "frames 3", "tap _bgImage", "tap _left", "frames 2");
 
 		Data.Setting.Login login = Assert.Single(Data.Setting.LoadAllLogins());
@@ -188,9 +191,8 @@ public class LoginJobsTests : IDisposable
 
 		Player.Reset();
 		syvelinIEdenSceneController scene = Start();
-		Until(() => GameObject.Find("maindock") != null);
+		Until(Built);
 		Assert.True(scene.client.driver.isConnected);
-		Assert.Null(GameObject.Find("m_loginView"));
 	}
 
 	[Fact]
@@ -203,13 +205,12 @@ public class LoginJobsTests : IDisposable
 		scene.client.driver.onStartCallback += d => texts.Add(home.slideItem.text.text);
 		scene.client.driver.onDonwloadingDbCallback += (d, iDownload) => texts.Add(home.slideItem.text.text);
 		Run("tap " + At(home.slideItem.item));
-		Until(() => GameObject.Find("maindock") != null);
+		Until(Built);
 
 		Assert.Equal("Connecting...", texts[0]);
 		Assert.Equal("Sync 100 %", texts.Last());
 		Assert.All(texts.Skip(1), t => Assert.StartsWith("Sync ", t));
 		Assert.Equal("{\"serial\":\"" + SERIAL + "\",\"ip\":\"127.0.0.1:18000\"}", Data.Setting.LoadLoginResolve("Home").DATA);
-		Assert.Null(GameObject.Find("m_loginView"));
 		Assert.Equal("[127.0.0.1:18000] ", scene.client.view.text.text);
 		Assert.Equal(Rgb(scene.client.colorOk), Rgb(scene.client.view.item.mesh.color));
 	}
@@ -239,7 +240,7 @@ public class LoginJobsTests : IDisposable
 		Data.Setting.SaveLoginResolve(new Data.Setting.LoginResolve { NAME = "Home", DATA = "{\"serial\":\"" + SERIAL + "\",\"ip\":\"" + NOWHERE + ":18000\"}" });
 		syvelinIEdenSceneController scene = Start();
 		Run("tap " + At(Login("Home").slideItem.item));
-		Until(() => GameObject.Find("maindock") != null);
+		Until(Built);
 
 		Assert.Equal("127.0.0.1", scene.client.driver.address);
 	}
@@ -253,7 +254,7 @@ public class LoginJobsTests : IDisposable
 		Run("tap " + At(Login("Away").slideItem.item), "frames 2");
 		Assert.Equal("Connecting...", Login("Away").slideItem.text.text);
 		Run("tap " + At(Login("Home").slideItem.item));
-		Until(() => GameObject.Find("maindock") != null);
+		Until(Built);
 		Assert.NotEqual("Connecting...", scene.login.previousLogin.slideItem.text.text);
 		Assert.Equal("127.0.0.1", scene.client.driver.address);
 

@@ -43,6 +43,7 @@ public class JsonTests
 			Assert.Equal("say \"hi\" \\ / \u00e9\b\f\n\r\t", (string)c1["text-0"]);
 			Assert.Equal(2, c1["digits"].AsInt);
 			Assert.Equal("icons/a.png", (string)root["Application"]["iconsPans"][0]["path"]);
+			Assert.Equal(2, JSON.Parse("{1:2, y:1,x:2}")["x"].AsInt);  // bare keys: the plant's navigator value
 		}
 		finally { CultureInfo.CurrentCulture = saved; }
 	}
@@ -63,6 +64,7 @@ public class JsonTests
 		Assert.True(root["Users"][0]["logoutIcon"] == null);  // JSON null
 		Assert.Equal(0, c1["icons"].AsArray.Count);
 		foreach (JSONNode n in c1["icons"].AsArray) Assert.Fail("a missing array has no children");
+		Assert.Null(c1["type"].AsArray);  // a value that is not an array: the plant's "No UI data" check
 		// an empty object is there but has no members: the scenario's HD test
 		Assert.True(c1["ghost"] != null);
 		Assert.Equal(0, c1["ghost"].Count);

@@ -41,6 +41,7 @@ public class syvelinGui3dSliderController : syvelinGui3dWidgetController, syveli
 		_textItem.color = syvelinGui3dSystem.fontColor;
 		_textItem.gameObject.transform.localPosition = new Vector3(0f, 0f, -0.01f);
 
+		_baseItem.selectable.parentNotify = false; // a drag on the slider is its own, not its parents' (a map under it would pan)
 		_baseItem.selectionCallbacks.onDownCallback += on_pointer;
 		_baseItem.selectionCallbacks.onMoveCallback += on_pointer;
 		_baseItem.selectionCallbacks.onDragCallback += on_pointer;

@@ -4,7 +4,7 @@ using System.Text;
 
 namespace syvelin
 {
-	// Reads JSON text: objects, arrays, strings (with escapes), numbers, true, false, null.
+	// Reads JSON text: objects (keys quoted or bare words), arrays, strings (with escapes), numbers, true, false, null.
 	// Empty text gives the "nothing" node (== null); malformed text throws a syvelinException.
 	public static class JSON
 	{
@@ -56,7 +56,7 @@ namespace syvelin
 					JSONClass obj = new JSONClass();
 					m_i++;
 					if (Peek() == '}') { m_i++; return obj; }
-					do { string key = Text(); Expect(':'); obj.m_items[key] = Value(); } while (Next('}'));
+					do { string key = Peek() == '"' ? Text() : Word(); Expect(':'); obj.m_items[key] = Value(); } while (Next('}'));
 					return obj;
 				}
 				if (c == '[')
@@ -69,13 +69,21 @@ namespace syvelin
 				}
 				if (c == '"') return new JSONData(Text());
 				int start = m_i;
-				while (m_i < m_s.Length && (char.IsLetterOrDigit(m_s[m_i]) || m_s[m_i] == '-' || m_s[m_i] == '+' || m_s[m_i] == '.')) m_i++;
-				string word = m_s.Substring(start, m_i - start);
+				string word = Word();
 				double d;
 				if (word == "null") return JSONNode.none;
 				if (word == "true" || word == "false" || double.TryParse(word, NumberStyles.Float, CultureInfo.InvariantCulture, out d)) return new JSONData(word);
 				m_i = start;
 				throw Error();
+			}
+
+			// a bare word: a number, true, false, null, or an unquoted key ({x:2,y:1}, as the plant's navigator sends)
+			private string Word()
+			{
+				int start = m_i;
+				while (m_i < m_s.Length && (char.IsLetterOrDigit(m_s[m_i]) || m_s[m_i] == '-' || m_s[m_i] == '+' || m_s[m_i] == '.')) m_i++;
+				if (m_i == start) throw Error();
+				return m_s.Substring(start, m_i - start);
 			}
 
 			private string Text()

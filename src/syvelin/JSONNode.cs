@@ -37,7 +37,8 @@ namespace syvelin
 				return bool.TryParse(Value, out v) ? v : AsFloat != 0f;
 			}
 		}
-		public JSONArray AsArray { get { return this as JSONArray ?? new JSONArray(); } }
+		// a missing array reads as an empty one; a value that is not an array as null (the callers check it)
+		public JSONArray AsArray { get { return this as JSONArray ?? (IsNone(this) ? new JSONArray() : null); } }
 
 		public static implicit operator string(JSONNode node) { return node is null ? null : node.Value; }
 		public static bool operator ==(JSONNode a, object b) { return ReferenceEquals(a, b) || IsNone(a) && IsNone(b); }

@@ -116,14 +116,7 @@ namespace EveServer
 						}
 						break;
 					case "SET":
-						value = f[2] + " " + f[3];
-						lock (m_values) { m_values[f[1]] = value; }
-						NetworkStream[] clients;
-						lock (m_clients) { clients = m_clients.ToArray(); }
-						foreach (NetworkStream c in clients)
-						{
-							if (c != client || f[4] == "1") send(c, "FRAME Physical " + f[1] + " " + value);
-						}
+						set(f[1], f[2] + " " + f[3], f[4] == "1" ? null : client);
 						break;
 					case "QUERY":
 						lock (m_values) { m_values.TryGetValue(f[1], out value); }
@@ -135,6 +128,26 @@ namespace EveServer
 			catch (Exception) { }
 			lock (m_clients) { m_clients.Remove(client); }
 			client.Socket.Close();
+		}
+
+		// A value as a device sets it: kept, then sent as a Physical frame to every client.
+		public void Set(uint id, string type, byte[] value) { set(id.ToString(), type + " " + Convert.ToBase64String(value), null); }
+
+		// The value held for the id: "<type> <value64>", null when none.
+		public string Get(uint id)
+		{
+			string value;
+			lock (m_values) { m_values.TryGetValue(id.ToString(), out value); }
+			return value;
+		}
+
+		// Keeps the value and sends it to every client but `skip`.
+		private void set(string id, string value, NetworkStream skip)
+		{
+			lock (m_values) { m_values[id] = value; }
+			NetworkStream[] clients;
+			lock (m_clients) { clients = m_clients.ToArray(); }
+			foreach (NetworkStream c in clients) if (c != skip) send(c, "FRAME Physical " + id + " " + value);
 		}
 
 		private static void send(NetworkStream client, string line)

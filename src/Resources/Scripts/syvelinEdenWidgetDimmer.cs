@@ -251,6 +251,7 @@ public class syvelinEdenWidgetDimmer : MonoBehaviour {
 			_btn.syvelinController.item.mesh.textureSize 	= oWidget.item.mesh.textureSize;
 			_btn.syvelinController.item.mesh.texture 		= oWidget.item.mesh.texture;
 			_btn.syvelinController.item.mesh.color 			= oWidget.item.mesh.color;
+			_btn.syvelinController.text.text = value;
 			_btn.syvelinController.text.Update();
 		}
 	}

@@ -1759,7 +1759,6 @@ public class syvelinEdenScenePlantController : syvelinIEdenScenePlantController
                             oButtonItem.syvelinController.item.mesh.GetGraphicState(index).isColored = isColored;
                             index++;
                         }
-                        index++;
 			    	}            
 			    	break;
 			    }

@@ -26,7 +26,6 @@ public class syvelinGui3dTabListController : syvelinGui3dWidgetController, syvel
 		oContent.transform.parent = _contents;
 		oContent.transform.localPosition = Vector3.zero;
 		oContent.layer = _baseItem.layer;
-		oContent.size = new Vector3(tabContentCanvas.x, tabContentCanvas.y, 0f);
 		oContent.isActive = (oTab == tabsList.selectedItem);
 		_mapContents[oTab] = oContent;
 		_childItems.Add(oContent);
@@ -42,8 +41,10 @@ public class syvelinGui3dTabListController : syvelinGui3dWidgetController, syvel
 		return oContent;
 	}
 
+	// the contents take the canvas size here, once the owner has placed the list (its size callbacks follow)
 	public void ForceUpdate()
 	{
+		foreach (syvelinIGui3dItem oContent in _mapContents.Values) { oContent.size = new Vector3(tabContentCanvas.x, tabContentCanvas.y, 0f); }
 		_tabs.syvelinIGui3dItem.size = new Vector3(_baseItem.size.x, tabsSize.y, 0f);
 		tabsList.ForceUpdate();
 	}

@@ -119,7 +119,7 @@ namespace EveServer
 						set(f[1], f[2] + " " + f[3], f[4] == "1" ? null : client);
 						break;
 					case "QUERY":
-						lock (m_values) { m_values.TryGetValue(f[1], out value); }
+						value = get(f[1]);
 						if (value != null) send(client, "FRAME Response " + f[1] + " " + value);
 						break;
 					}
@@ -134,10 +134,11 @@ namespace EveServer
 		public void Set(uint id, string type, byte[] value) { set(id.ToString(), type + " " + Convert.ToBase64String(value), null); }
 
 		// The value held for the id: "<type> <value64>", null when none.
-		public string Get(uint id)
+		public string Get(uint id) { return get(id.ToString()); }
+		private string get(string id)
 		{
 			string value;
-			lock (m_values) { m_values.TryGetValue(id.ToString(), out value); }
+			lock (m_values) { m_values.TryGetValue(id, out value); }
 			return value;
 		}
 

@@ -4,21 +4,16 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
-	public enum DeviceType { Unknown, Handheld, Console, Desktop }
+	public enum DeviceType { Desktop }
 
 	public static partial class Application
 	{
 		public static void OpenURL(string url) { Console.Out.WriteLine("OpenURL " + url); }
-		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
-		public static bool isEditor { get { return false; } }
 		// EDEN_USER_DATA if set, else <program folder>/UserData.
 		public static string persistentDataPath
 		{
 			get { return Environment.GetEnvironmentVariable("EDEN_USER_DATA") ?? Path.Combine(AppContext.BaseDirectory, "UserData"); }
 		}
-		public static string dataPath { get { return AppContext.BaseDirectory; } }
-		public static void Quit() { Player.Quit(); }
 	}
 
 	public static partial class SystemInfo

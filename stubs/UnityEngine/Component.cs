@@ -1,6 +1,4 @@
 // Stand-in for Unity's engine: Component, Behaviour.
-using System;
-
 namespace UnityEngine
 {
 	public partial class Component : Object
@@ -12,10 +10,7 @@ namespace UnityEngine
 		public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
 
 		public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
-		public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
-		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
 
 		// Called when added to / removed from its GameObject.
 		internal virtual void OnAttach() { }

@@ -14,7 +14,6 @@ namespace UnityEngine
 		public string tag { get; set; } = "Untagged";
 		public Transform transform { get; private set; }
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
@@ -61,11 +60,6 @@ namespace UnityEngine
 		{
 			foreach (Component c in m_components) if (c is T t) return t;
 			return default(T);
-		}
-		public Component GetComponent(Type type)
-		{
-			foreach (Component c in m_components) if (type.IsInstanceOfType(c)) return c;
-			return null;
 		}
 		public T[] GetComponents<T>()
 		{

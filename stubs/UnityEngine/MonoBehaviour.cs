@@ -70,7 +70,6 @@ namespace UnityEngine
 		}
 
 		public void StopCoroutine(string methodName) { Stop(c => c.m_name == methodName); }
-		public void StopCoroutine(IEnumerator routine) { Stop(c => c.m_routine == routine); }
 		public void StopCoroutine(Coroutine routine) { Stop(c => c == routine); }
 		public void StopAllCoroutines() { Stop(c => true); }
 		void Stop(Predicate<Coroutine> match)
@@ -96,11 +95,7 @@ namespace UnityEngine
 		public WaitForSeconds(float seconds) { m_seconds = seconds; }
 	}
 
-	public partial class AsyncOperation : YieldInstruction
-	{
-		public bool isDone { get { return true; } }
-		public float progress { get { return 1f; } }
-	}
+	public partial class AsyncOperation : YieldInstruction { }
 
 	public sealed partial class Coroutine : YieldInstruction
 	{

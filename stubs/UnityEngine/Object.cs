@@ -13,7 +13,6 @@ namespace UnityEngine
 
 		// Destroyed at the end of the frame, as Unity does.
 		public static void Destroy(Object obj) { if (obj && !s_toDestroy.Contains(obj)) s_toDestroy.Add(obj); }
-		public static void DestroyImmediate(Object obj) { if (obj) obj.DestroyNow(); }
 		internal virtual void DestroyNow() { m_destroyed = true; }
 
 		internal static void DestroyPending()

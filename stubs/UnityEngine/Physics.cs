@@ -9,7 +9,6 @@ namespace UnityEngine
 		public Vector3 point { get; set; }
 		public float distance { get; set; }
 		public Collider collider { get; set; }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 
 	public partial class Collider : Component
@@ -65,16 +64,6 @@ namespace UnityEngine
 	{
 		public const int DefaultRaycastLayers = ~(1 << 2);
 
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			RaycastHit[] all = RaycastAll(ray, maxDistance, layerMask);
-			hitInfo = all.Length > 0 ? all[0] : new RaycastHit();
-			return all.Length > 0;
-		}
-		public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			return Raycast(ray, out RaycastHit hit, maxDistance, layerMask);
-		}
 		// Every enabled collider of an active object in the mask that the ray meets, nearest first.
 		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{

@@ -47,7 +47,6 @@ namespace UnityEngine
 			foreach (MonoBehaviour mb in all) if (mb && mb.m_started && mb.isActiveAndEnabled) mb.Send("LateUpdate");
 			foreach (MonoBehaviour mb in all) if (mb) mb.RunCoroutines();
 			Object.DestroyPending();
-			Input.ClearFrame();
 			Time.time += Time.deltaTime;
 			Time.frameCount++;
 		}
@@ -116,14 +115,11 @@ namespace UnityEngine
 					break;
 				case "type":
 					TouchScreenKeyboard.Type(arg);
-					Input.inputString = arg;
 					Frame();
 					break;
 				case "key":
 					KeyCode k = arg == "return" ? KeyCode.Return : arg == "backspace" ? KeyCode.Backspace : arg == "escape" ? KeyCode.Escape : KeyCode.None;
 					if (k == KeyCode.None) { Console.WriteLine("unknown key " + arg); return; }
-					Input.s_keys.Add(k);
-					Input.inputString = k == KeyCode.Return ? "\n" : k == KeyCode.Backspace ? "\b" : "";
 					TouchScreenKeyboard.Key(k);
 					Frame();
 					break;

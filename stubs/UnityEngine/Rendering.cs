@@ -56,7 +56,6 @@ namespace UnityEngine
 	{
 		Vector3[] m_vertices = new Vector3[0];
 		public Vector3[] vertices { get { return (Vector3[])m_vertices.Clone(); } set { m_vertices = value ?? new Vector3[0]; RecalculateBounds(); } }
-		public Vector3[] normals { get; set; } = new Vector3[0];
 		public Vector2[] uv { get; set; } = new Vector2[0];
 		public Vector2[] uv2 { get; set; } = new Vector2[0];
 		public Color[] colors { get; set; } = new Color[0];
@@ -70,11 +69,10 @@ namespace UnityEngine
 			foreach (Vector3 v in m_vertices) b.Encapsulate(v);
 			bounds = b;
 		}
-		public void RecalculateNormals() { }
 		public void Clear()
 		{
 			m_vertices = new Vector3[0];
-			normals = new Vector3[0]; uv = new Vector2[0]; uv2 = new Vector2[0]; colors = new Color[0]; triangles = new int[0];
+			uv = new Vector2[0]; uv2 = new Vector2[0]; colors = new Color[0]; triangles = new int[0];
 			bounds = new Bounds();
 		}
 	}
@@ -111,8 +109,6 @@ namespace UnityEngine
 
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
 
 		public Color GetColor(string n) { return m_colors.TryGetValue(n, out Color c) ? c : Color.white; }
 		public void SetColor(string n, Color c) { m_colors[n] = c; }
@@ -124,20 +120,17 @@ namespace UnityEngine
 		public void SetTextureOffset(string n, Vector2 v) { m_offsets[n] = v; }
 		public Vector2 GetTextureScale(string n) { return m_scales.TryGetValue(n, out Vector2 v) ? v : Vector2.one; }
 		public void SetTextureScale(string n, Vector2 v) { m_scales[n] = v; }
-		public bool HasProperty(string n) { return true; }
 		public bool SetPass(int pass) { return true; }
 	}
 
 	public static partial class GL
 	{
-		public const int TRIANGLES = 4, TRIANGLE_STRIP = 5, QUADS = 7, LINES = 1;
+		public const int QUADS = 7;
 		public static void Begin(int mode) { }
 		public static void End() { }
 		public static void LoadOrtho() { }
 		public static void PushMatrix() { }
 		public static void PopMatrix() { }
 		public static void Vertex3(float x, float y, float z) { }
-		public static void Color(Color c) { }
-		public static void TexCoord2(float x, float y) { }
 	}
 }

@@ -1,27 +1,19 @@
-// Stand-in for Unity's engine: Resources (files of the Resources/ folder beside the program), TextAsset.
+// Stand-in for Unity's engine: Resources (files of the Resources/ folder beside the program).
 using System;
 using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
 {
-	public partial class TextAsset : Object
-	{
-		public string text { get; internal set; }
-		public byte[] bytes { get; internal set; }
-	}
-
 	public static partial class Resources
 	{
 		static readonly Dictionary<(string, Type), Object> s_cache = new Dictionary<(string, Type), Object>();
 		internal static void Clear() { s_cache.Clear(); }
 
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
 
 		// <program folder>/Resources/<path>.<any extension>; a path that is not there gives null.
-		// Texture2D from an image; Material and Font named after the path (a Material takes the image as its texture);
-		// TextAsset from any file; with no type asked, the extension decides.
+		// Texture2D from an image; Material and Font named after the path (a Material takes the image as its texture).
 		public static Object Load(string path, Type type)
 		{
 			if (s_cache.TryGetValue((path, type), out Object cached) && cached) return cached;
@@ -33,7 +25,6 @@ namespace UnityEngine
 			if (file == null) return null;
 			string ext = Path.GetExtension(file).ToLowerInvariant();
 			bool image = ext == ".png" || ext == ".jpg" || ext == ".jpeg";
-			if (type == typeof(Object)) type = image ? typeof(Texture2D) : ext == ".mat" ? typeof(Material) : ext == ".ttf" || ext == ".fontsettings" ? typeof(Font) : typeof(TextAsset);
 			Object o = null;
 			if (type.IsAssignableFrom(typeof(Texture2D)) && image)
 			{
@@ -43,7 +34,6 @@ namespace UnityEngine
 			else if (type == typeof(Material))
 				o = new Material(Shader.Find("Diffuse")) { mainTexture = image ? Load(path, typeof(Texture2D)) as Texture : null };
 			else if (type == typeof(Font)) o = new Font();
-			else if (type == typeof(TextAsset)) o = new TextAsset { bytes = File.ReadAllBytes(file), text = File.ReadAllText(file) };
 			if (o == null) return null;
 			o.name = Path.GetFileName(path);
 			return s_cache[(path, type)] = o;

@@ -5,14 +5,10 @@ using System.Text.RegularExpressions;
 namespace UnityEngine
 {
 	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
-	public enum TextAlignment { Left, Center, Right }
+	public enum TextAlignment { Left }
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
-	public partial class Font : Object
-	{
-		public Font() { }
-		public Font(string name) { this.name = name; }
-	}
+	public partial class Font : Object { }
 
 	public partial class TextMesh : Component
 	{
@@ -22,7 +18,6 @@ namespace UnityEngine
 		public float characterSize { get; set; } = 1f;
 		public float lineSpacing { get; set; } = 1f;
 		public float offsetZ { get; set; }
-		public float tabSize { get; set; } = 4f;
 		public TextAnchor anchor { get; set; } = TextAnchor.UpperLeft;
 		public TextAlignment alignment { get; set; } = TextAlignment.Left;
 		public Color color { get; set; } = Color.white;

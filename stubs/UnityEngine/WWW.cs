@@ -11,8 +11,6 @@ namespace UnityEngine
 	{
 		internal readonly List<KeyValuePair<string, string>> m_fields = new List<KeyValuePair<string, string>>();
 		public void AddField(string fieldName, string value) { m_fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
-		public void AddField(string fieldName, int value) { AddField(fieldName, value.ToString()); }
-		public byte[] data { get { return new FormUrlEncodedContent(m_fields).ReadAsByteArrayAsync().Result; } }
 	}
 
 	public partial class WWW : IDisposable
@@ -21,12 +19,10 @@ namespace UnityEngine
 		readonly Task m_task;
 		byte[] m_bytes = new byte[0];
 		string m_error;
-		public string url { get; private set; }
 
 		public WWW(string url) : this(url, (WWWForm)null) { }
 		public WWW(string url, WWWForm form)
 		{
-			this.url = url;
 			m_task = Fetch(form != null ? s_http.PostAsync(url, new FormUrlEncodedContent(form.m_fields)) : s_http.GetAsync(url));
 		}
 		async Task Fetch(Task<HttpResponseMessage> request)
@@ -45,10 +41,6 @@ namespace UnityEngine
 		public string error { get { return isDone ? m_error : null; } }
 		public byte[] bytes { get { return isDone ? m_bytes : new byte[0]; } }
 		public string text { get { return Encoding.UTF8.GetString(bytes); } }
-		public Texture2D texture
-		{
-			get { Texture2D t = new Texture2D(2, 2); t.LoadImage(bytes); return t; }
-		}
 		public void Dispose() { }
 	}
 }

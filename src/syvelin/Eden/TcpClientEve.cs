@@ -19,7 +19,7 @@ namespace syvelin.Eden
 	// CharString UTF-8, BinaryData as is. A FRAME may come between a request and its answer.
 	public class TcpClientEve : TcpClient
 	{
-		public enum EDownloadError { None, Interrupted, Checksum }
+		public enum EDownloadError { None, Failed }
 
 		public interface IDownloadConfiguration
 		{
@@ -115,8 +115,7 @@ namespace syvelin.Eden
 			}
 			catch (Exception e)
 			{
-				EDownloadError error = e is InvalidDataException ? EDownloadError.Checksum : EDownloadError.Interrupted;
-				onProgress(new DownloadConfiguration { isEnd = true, error = error, errorInfo = e.Message, percentage = percent / 100f });
+				onProgress(new DownloadConfiguration { isEnd = true, error = EDownloadError.Failed, errorInfo = e.Message, percentage = percent / 100f });
 				throw;
 			}
 		}

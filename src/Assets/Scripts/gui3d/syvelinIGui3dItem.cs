@@ -2,10 +2,7 @@ using UnityEngine;
 
 public interface syvelinIGui3dItem
 {
-	syvelinOnLayerChangedCallback onLayerChangedCallback { get; set; }
 	syvelinOnSizeChangedCallback onSizeChangedCallback { get; set; }
-	syvelinOnObjectCallback onWillbeDeactivatedCallback { get; set; }
-	syvelinOnObjectCallback onActiveCallback { get; set; }
 	syvelinOnScreenChangedCallback onScreenChangedCallback { get; set; }
 	syvelinOnGestureCallback onGestureCallback { get; set; }
 
@@ -24,7 +21,6 @@ public interface syvelinIGui3dItem
 	bool isInteractive { get; set; }
 	bool isActive { get; set; }
 	bool isActiveInHierarchy { get; }
-	bool isDraggable { get; set; }
 	bool isGesturable { get; set; }
 
 	void AlignToScreen(syvelinAlignUtility.EMode eMode);

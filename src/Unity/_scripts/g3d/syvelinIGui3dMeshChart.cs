@@ -4,11 +4,6 @@ public interface syvelinIGui3dMeshChart
 {
 	GameObject gameObject { get; }
 	Transform transform { get; }
-	Vector3 size { get; set; }
-	Vector3 canvasSize { get; set; }
-	bool isTrasparent { get; set; }
-	bool isEmpty { get; set; }
-	Color color { get; set; }
 	EChartType eType { get; set; }
 
 	void SetLine(Vector3[] positions, Color[] colors);

@@ -3,9 +3,6 @@ using UnityEngine;
 public interface syvelinIGui3dMeshText
 {
 	GameObject gameObject { get; }
-	Transform transform { get; }
-	Rect visibleZone { get; set; }
-	Vector3 containerSize { get; set; }
 	Bounds textBounds { get; }
 	Vector3 offset { get; set; }
 	Color color { get; set; }
@@ -17,14 +14,9 @@ public interface syvelinIGui3dMeshText
 	float fontSize { get; set; }
 	float fontResolution { get; set; }
 	FontStyle fontStyle { get; set; }
-	FontStyle fontStylePlaceholder { get; set; }
 	TextAnchor anchor { get; set; }
 	bool isInfinite { get; set; }
-	syvelinGui3dMeshTextOnGraphicStateSavedCallback onGraphicStateSaved { get; set; }
 
-	Vector3 MeasureText(string text);
-	float MeasureSpace();
-	void ResetVisibleZone();
 	void Update();
 	void SaveCurrentGraphicStateAs(int id);
 	void SetGraphicState(int id);

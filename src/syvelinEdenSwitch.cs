@@ -7,13 +7,13 @@ public class syvelinEdenSwitch : MonoBehaviour
 {
     //- Fields ------------------------------------------------
     private syvelinIGui3dButtonController _background;
-    private syvelinIGui3dButtonController _btn;
-    private syvelinIGui3dButtonsBoxController _btnBox;
+    protected syvelinIGui3dButtonController _btn;
+    protected syvelinIGui3dButtonsBoxController _btnBox;
 
-    private byte _value = 0;
+    protected byte _value = 0;
 
-    private syvelinEdenParameterController _edenController = new syvelinEdenParameterController();
-    private syvelinEdenConponentGui _componentGui = new syvelinEdenConponentGui();
+    protected syvelinEdenParameterController _edenController = new syvelinEdenParameterController();
+    protected syvelinEdenConponentGui _componentGui = new syvelinEdenConponentGui();
     //- Properties --------------------------------------------
     public syvelinIEdenParameterController syvelinIEdenParameterController
     {
@@ -72,7 +72,7 @@ public class syvelinEdenSwitch : MonoBehaviour
         oBtn.item.mesh.color = _btn.item.mesh.color;
         oBtn.text.color = _btn.text.color;
     }
-    void syvelin_OnClicked(syvelinSelectionManager.SelectionData oData)
+    protected virtual void syvelin_OnClicked(syvelinSelectionManager.SelectionData oData)
     {
         if (_componentGui.readOnly)
             return;
@@ -82,6 +82,11 @@ public class syvelinEdenSwitch : MonoBehaviour
             set_value(_value == 0 ? (byte)1 : (byte)0);
             return;
         }
+        show_modal_box();
+    }
+    // the buttons box in the centre of the screen, over the modal region
+    protected void show_modal_box()
+    {
         _btnBox.item.isActive = true;
         _btnBox.SelectButton(_value);
         _btnBox.text.text = name;
@@ -99,11 +104,11 @@ public class syvelinEdenSwitch : MonoBehaviour
         syvelinGui3dSystem.ShowModalRegionUnder(_btnBox.item, true, false, new syvelinModalRegionFocusCallback(syvelin_OnLostFocus));
         syvelinGui3dSystem.SetBlurredBackground(_btnBox.item);
     }
-    void syvelin_OnLostFocus()
+    protected virtual void syvelin_OnLostFocus()
     {
         _btnBox.item.isActive = false;
     }
-    void syvelin_OnBox_Select(syvelinIGui3dButtonController oBtn, int id)
+    protected virtual void syvelin_OnBox_Select(syvelinIGui3dButtonController oBtn, int id)
     {
         set_value((byte)id);
     }
@@ -158,7 +163,7 @@ public class syvelinEdenSwitch : MonoBehaviour
             }
         }
     }
-    void refresh_status()
+    protected void refresh_status()
     {
         if (_componentGui.viewMode == syvelinEEdenConponentGuiViewMode.Hidden)
         {

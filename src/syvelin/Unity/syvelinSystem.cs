@@ -9,18 +9,17 @@ namespace syvelin.Unity
 
 		public static event PtrOnScreenChanged onScreenChangedCallback;
 
-		static int _w, _h;
-
 		public static float width { get { return Screen.width; } }
 		public static float height { get { return Screen.height; } }
 		public static DeviceType type { get { return SystemInfo.deviceType; } }
 
-		// Once a frame (from the selection manager): raises the callback on a new size, the first frame too
-		internal static void CheckScreen()
+		// Once a frame (from the selection manager, which keeps the last size): raises the callback on a new
+		// size, the first frame too
+		internal static void CheckScreen(ref int w, ref int h)
 		{
-			if (Screen.width == _w && Screen.height == _h) return;
-			_w = Screen.width;
-			_h = Screen.height;
+			if (Screen.width == w && Screen.height == h) return;
+			w = Screen.width;
+			h = Screen.height;
 			if (onScreenChangedCallback != null) onScreenChangedCallback();
 		}
 	}

@@ -44,9 +44,10 @@ public class syvelinSelectionManager : MonoBehaviour
 
 	void Awake() { _camera = GetComponent<Camera>(); }
 
+	int _screenWidth, _screenHeight;
 	void Update()
 	{
-		syvelin.Unity.syvelinSystem.CheckScreen();
+		syvelin.Unity.syvelinSystem.CheckScreen(ref _screenWidth, ref _screenHeight);
 		bool down = Input.GetMouseButton(0);
 		Vector2 p = Input.mousePosition;
 		TouchPhase phase = !down ? TouchPhase.Ended : _data == null ? TouchPhase.Began : p != _last ? TouchPhase.Moved : TouchPhase.Stationary;

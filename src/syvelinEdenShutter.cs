@@ -14,7 +14,7 @@ public class syvelinEdenShutter : syvelinEdenSwitch
             return;
         }
         _btnBox.item.isActive = true;
-        _btnBox.SelectButton(_value);
+        select_button();
         _btn.item.mesh.isTrasparent = true;
         _btnBox.text.text = string.Empty;
         _btnBox.item.size = _btnBox.bestFitSize;

@@ -88,7 +88,7 @@ public class syvelinEdenSwitch : MonoBehaviour
     protected void show_modal_box()
     {
         _btnBox.item.isActive = true;
-        _btnBox.SelectButton(_value);
+        select_button();
         _btnBox.text.text = name;
         _btnBox.item.size = _btnBox.bestFitSize;
         Vector3 scale = _btnBox.item.transform.lossyScale;
@@ -116,12 +116,15 @@ public class syvelinEdenSwitch : MonoBehaviour
     void syvelin_eden_OnData(IFrame iFrame)
     {
         _value = iFrame.GetAsUChar();
-
+        select_button();
+        refresh_status();
+    }
+    // the box shows the current value without sending it
+    protected void select_button()
+    {
         _btnBox.onSelectCallback -= syvelin_OnBox_Select;
         _btnBox.SelectButton(_value);
         _btnBox.onSelectCallback += syvelin_OnBox_Select;
-
-        refresh_status();
     }
     //Other methods
     void set_value(byte value)

@@ -153,6 +153,7 @@ public class syvelinGui3dMeshBarGraph : syvelinIGui3dMeshBarGraph
         _barsCount = nBars;
         _eMode = eMode;
         _eOrientation = eOrientation;
+        _lastIndex = 0;
 
         if (_isEmpty)
         {

@@ -110,7 +110,10 @@ public class ComponentTests
 			{
 				fx.Set(id, (byte)1);
 				Assert.Equal(1, State(id));
-				Run("tap C" + id, "tap _button2", "tap 1000 20");
+				List<string> frames = Frames(id);
+				Run("tap C" + id);
+				Assert.Empty(frames);	// opening the box sends nothing
+				Run("tap _button2", "tap 1000 20");
 				Assert.Equal("UChar 2", fx.Get(id));
 				Assert.Equal(2, State(id));
 			}

@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -115,6 +116,22 @@ public class Gui3dValueWidgetTests : IDisposable
 		Assert.Equal(1f, up.g, 1);
 		Assert.Equal(1f, up.b, 1);
 		Assert.Equal(up, down);
+	}
+
+	[Fact]
+	public void BarGraphLightsTheBarsOfItsValue_AlsoAfterARebuildWithFewerBars()
+	{
+		syvelinIGui3dBarGraphController bars = syvelinGui3dSystem.Create3dBarGraph().syvelinController;
+		Place(bars.item, new Vector3(2f, 0.5f, 0f));
+		bars.value = 0.7f;	// 14 of the 20 bars
+		bars.meshBarGraph.Rebuild(10);
+		bars.meshBarGraph.SetDefaultColors();
+		bars.value = 0.5f;
+
+		Color[] colors = bars.item.gameObject.GetComponentsInChildren<MeshFilter>().Single(f => f.gameObject.name == "syvelinIGui3dMeshBarGraph").mesh.colors;
+		Assert.Equal(10 * 4, colors.Length);
+		Assert.Equal(5 * 4, colors.Count(c => c.a == 1f));
+		Assert.True(colors.Take(5 * 4).All(c => c.a == 1f));
 	}
 
 	[Fact]

@@ -108,6 +108,8 @@ public class LoginJobsTests : IDisposable
 	{
 		Start();
 		Assert.Contains("text=\"Live Demo\"", Player.Execute("dump"));
+		// the skin's picture behind the list from the first frame
+		Assert.Same(syvelinGui3dSystem.defaultBackgroundTexture, syvelinGui3dSystem.mainCamera.syvelinGui3dBackground.syvelinController.item.mesh.texture);
 
 		Player.Reset();
 		Seed("B");
@@ -126,19 +128,20 @@ public class LoginJobsTests : IDisposable
 	[Fact]
 	public void J2_AddedLoginIsListedAndSaved()
 	{
+		Seed("Login");	// a saved login with the new row's default name: the new row is "Login*"
 		Start();
 		Run("tap _right", "frames 2");
-		Type("_txtNameValue", "Login".Length, "Home");
+		Type("_txtNameValue", "Login*".Length, "Home");
 		Type("_txtHostValue", 0, "127.0.0.1");
 		Type("_txtUserValue", 0, USER);
 		Type("_txtPasswordValue", 0, PASSWORD);
 		Run("tap _bgColor", "tap 400 400", "tap _bgColor", "tap _bgColorText", "tap 600 500", "tap _bgColorText");
 		Run("tap _bgImage", "frames 3", "tap _bgImage", "tap _left", "frames 2");
 
-		Data.Setting.Login login = Assert.Single(Data.Setting.LoadAllLogins());
+		Assert.Equal(new[] { "Home", "Login" }, Data.Setting.LoadAllLogins().Select(l => l.NAME).OrderBy(n => n));
+		Data.Setting.Login login = Data.Setting.LoadLogin("Home");
 		Assert.Equal(new[] { "Home", "127.0.0.1", USER, PASSWORD }, new[] { login.NAME, login.HOST, login.USER, login.PASSWORD });
-		Data.Setting.LoginResources res = Assert.Single(Data.Setting.LoadAllLoginsResources());
-		Assert.Equal("Home", res.NAME);
+		Data.Setting.LoginResources res = Data.Setting.LoadAllLoginsResources().Single(r => r.NAME == "Home");
 		Assert.NotEqual("FFFFFFFF", res.COLOR);
 		Assert.NotEqual("FFFFFFFF", res.COLORNAME);
 		Assert.NotEqual(res.COLOR, res.COLORNAME);

@@ -24,8 +24,9 @@ public class PlantJobsTests
 	[Fact]
 	public void J9_DockTabsAndSwipesChangeTheMap_TheNavigatorFollowsAndDrivesIt()
 	{
-		string project = PlantFixture.Project(Info(1, "switch") + "," + Info(2, "switch") + "," + NAVIGATOR,
-			PlantFixture.Room("A", PlantFixture.Map("A1", 1, 3), PlantFixture.Map("A2", 2)), PlantFixture.Room("B", PlantFixture.Map("B1")));
+		// C4: a slider; 999: a map component that the Components lack, skipped
+		string project = PlantFixture.Project(Info(1, "switch") + "," + Info(2, "switch") + "," + NAVIGATOR + "," + Info(4, "slider"),
+			PlantFixture.Room("A", PlantFixture.Map("A1", 1, 3, 4), PlantFixture.Map("A2", 2, 999)), PlantFixture.Room("B", PlantFixture.Map("B1")));
 		using (PlantFixture fx = new PlantFixture(project))
 		{
 			Player.Execute("frames 30");	// the first map slides in
@@ -49,9 +50,17 @@ public class PlantJobsTests
 			PlantFixture.Until(() => GameObject.Find("tabs_B") != null && GameObject.Find("C1") == null && fx.Get(3) == "CharString {1:2,2:1,y:2,x:1}");
 			PlantFixture.Run("tap A", "frames 10", "tap A2");
 			PlantFixture.Until(() => GameObject.Find("C2") != null && GameObject.Find("C1") == null && fx.Get(3) == "CharString {1:2,2:1,y:1,x:2}");
-			// a swipe to the right: the previous map
+			// a swipe to the right: the previous map, reported as a tap is
 			PlantFixture.Run("drag 300 300 800 300");
-			PlantFixture.Until(() => GameObject.Find("C1") != null && GameObject.Find("C2") == null);
+			PlantFixture.Until(() => GameObject.Find("C1") != null && GameObject.Find("C2") == null && fx.Get(3) == "CharString {1:2,2:1,y:1,x:1}");
+			// a drag in the slider's box is no swipe
+			PlantFixture.Run("frames 30", "tap C4");
+			syvelinIGui3dItem slider = GameObject.Find("C4").GetComponentsInChildren<syvelinGui3dSlider>(true)[0].syvelinController.item;
+			Vector3 from = syvelinGui3dSystem.mainCamera.syvelinCamera.WorldToScreenPoint(slider.bounds.max), to = syvelinGui3dSystem.mainCamera.syvelinCamera.WorldToScreenPoint(slider.bounds.min);
+			PlantFixture.Run(FormattableString.Invariant($"drag {from.x - 5} {from.y - 5} {to.x + 5} {from.y - 5}"), "frames 5");
+			Assert.True(GameObject.Find("C1") != null && GameObject.Find("C2") == null);
+			Assert.NotNull(fx.Get(4));
+			PlantFixture.Run("tap 1000 20");
 			// the navigator set on the gateway moves the view
 			fx.Set(3, "{1:2,2:1,y:2,x:1}");
 			PlantFixture.Until(() => GameObject.Find("tabs_B") != null && GameObject.Find("tabs_A") == null);

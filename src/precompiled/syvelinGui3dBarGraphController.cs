@@ -37,10 +37,8 @@ public class syvelinGui3dBarGraphController : syvelinGui3dWidgetController, syve
 		}
 	}
 
-	// the bars are dimmed back to none first: a rebuilt mesh has lost the lit ones
 	void show_value()
 	{
-		_meshBarGraph.SetPosition(0f);
 		_meshBarGraph.SetPosition((_max > _min) ? (_value - _min) / (_max - _min) : 0f);
 	}
 }

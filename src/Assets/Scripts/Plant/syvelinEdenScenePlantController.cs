@@ -317,6 +317,7 @@ public class syvelinEdenScenePlantController : syvelinIEdenScenePlantController
     }
     void on_gesture_broadcast(syvelinGestureCallbacks sender, syvelinGestureCallbacks.EGesture eGesture)
     {
+        Vector3 previous = m_navigatorPosition;
         switch (eGesture)
         {
         case syvelinGestureCallbacks.EGesture.Left:
@@ -332,6 +333,9 @@ public class syvelinEdenScenePlantController : syvelinIEdenScenePlantController
             scene_set_navigator((int)m_navigatorPosition.x, (int)m_navigatorPosition.y - 1);
             break;
         }
+        // a swipe is the user's navigation: reported as a tap is
+        if(m_onNavigatorChangeCallback != null && previous != m_navigatorPosition)
+            m_onNavigatorChangeCallback(this, true, (int)m_navigatorPosition.x, (int)m_navigatorPosition.y);
     }
 
     // Functions
@@ -2708,7 +2712,7 @@ public class syvelinEdenScenePlantController : syvelinIEdenScenePlantController
                         
                         // COMPONENT ITEM --
                         syvelinGui3dButton oComponent = null;
-                        syvelin.JSONNode    componentRefNode = mapComponents[strMapCompReference];
+                        syvelin.JSONNode    componentRefNode = mapComponents.ContainsKey(strMapCompReference) ? mapComponents[strMapCompReference] : null;
                         
                         Vector2 v2MapCompPixelSize
                             = new Vector2(jsonCompNode["icons"][0]["size"]["w"].AsInt,

@@ -175,6 +175,7 @@ public class syvelinSelectionManager : MonoBehaviour
 				notify = p.parentNotify;
 			}
 		}
-		syvelinSelectionCallbacks.Broadcast(oData);
+		// a drag inside a modal box is the box's own, not a gesture of what lies behind it
+		if (!syvelinGui3dSystem.isModalRegionActive) syvelinSelectionCallbacks.Broadcast(oData);
 	}
 }

@@ -93,6 +93,9 @@ public class syvelinGui3dSystem
   public static Color colorEmpty
   { get { return _colorEmpty; } set { _colorEmpty = value; } }
 
+  public static bool isModalRegionActive
+  { get { return _modalRegion != null && _modalRegion.gameObject.activeSelf; } }
+
   public static Color modalRegionColor
   { get { return _modalRegionColor; } set { _modalRegionColor = value; } }
 

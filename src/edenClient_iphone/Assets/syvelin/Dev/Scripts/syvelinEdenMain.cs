@@ -11,8 +11,8 @@ public class syvelinEdenMain : MonoBehaviour {
 		syvelin.Storage.Data.Setting.pathDb = Globals.DirectoryUserData + Globals.DirectorySeparatorChar + "settings.db";
 		syvelin.Storage.Data.Setting.Create();
 
-		syvelinGui3dSystem.Init();
 		syvelinGui3dSystem.SetSkin(syvelinGui3dSystem.ESkin.Eve);
+		syvelinGui3dSystem.Init();
 		syvelinGui3dSystem.BuildSharedResources();
 
 		gameObject.AddComponent<syvelinEdenScene>().syvelinController.autoConnect = true;

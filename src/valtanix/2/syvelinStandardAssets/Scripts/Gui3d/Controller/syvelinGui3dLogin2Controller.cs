@@ -95,7 +95,7 @@ public class syvelinGui3dLogin2Controller : syvelinIGui3dBaseController,syvelinI
             properties = new syvelinLogin2ItemProperties(itemProperties);
             properties.name = "Login";
 		}
-		itemProperties.name = ensure_no_duplicate_name(null, properties.name);
+		properties.name = ensure_no_duplicate_name(null, properties.name);
         syvelinIGui3dLogin2ItemController loginCtrl = syvelinGui3dSystem.Create3dLogin2Item ().syvelinController;
 		loginCtrl.item.size = new Vector3(_baseItem.size.x, 0.4f);
 		loginCtrl.slideItem.item.mesh.scale = loginCtrl.editItem.item.mesh.scale = new Vector3 (1.0f,0.95f);

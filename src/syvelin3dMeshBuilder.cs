@@ -66,7 +66,8 @@ public static class syvelin3dMeshBuilder
 		return set(mesh, v, c, t, width, height);
 	}
 
-	// Charts: x along the canvas width (series x over its largest x), y up from the base by value * canvas.y
+	// Charts: the series x runs down the mesh (-y, over canvas.y at its largest x), the value along x from the base
+	// at x = 0 (value * canvas.x)
 	const float LINE_WIDTH = 0.01f;
 
 	public static Mesh ChartLine(Vector3[] positions, Color[] colors, Vector3 canvas, Mesh mesh)
@@ -80,7 +81,7 @@ public static class syvelin3dMeshBuilder
 		return chart_segments(positions, colors, canvas, mesh, false, 2);
 	}
 
-	// The area under the line, down to the base
+	// The area between the line and the base
 	public static Mesh ChartAreaLine(Vector3[] positions, Color color, Vector3 canvas, Mesh mesh)
 	{
 		Color[] colors = new Color[positions.Length];
@@ -88,7 +89,8 @@ public static class syvelin3dMeshBuilder
 		return chart_segments(positions, colors, canvas, mesh, true, 1);
 	}
 
-	// Bars side by side (space before each, widths as parts of the canvas width), each a stack of its steps
+	// Bars one under the other (space before each, widths as parts of canvas.y), each a stack of its steps along x
+	// from the base (heights as parts of canvas.x)
 	public static Mesh ChartColumn2(int barsCount, float[] spaces, float[] widths, int[] steps, float[] stepsHeight, Color[] stepsColors, Vector3 canvas, Mesh mesh)
 	{
 		List<Vector3> v = new List<Vector3>();
@@ -111,7 +113,7 @@ public static class syvelin3dMeshBuilder
 		return set(mesh, v, c.ToArray(), t.ToArray(), canvas.x, canvas.y);
 	}
 
-	// A quad between the points i and i + 1, every step points: a band of LINE_WIDTH, or down to the base (area)
+	// A quad between the points i and i + 1, every step points: a band LINE_WIDTH wide across x, or across to the base (area)
 	static Mesh chart_segments(Vector3[] p, Color[] colors, Vector3 canvas, Mesh mesh, bool area, int step)
 	{
 		float maxX = 0f;

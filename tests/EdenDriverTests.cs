@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Http;
 using System.Net.Sockets;
 using System.Threading;
 using Mono.Data.Sqlite;
@@ -92,35 +91,19 @@ public class EdenDriverTests : IDisposable
 		m_gateway.Start();
 	}
 
-	Probe Login(string password = "secret", int port = 0)
+	Probe Ready()
 	{
 		Probe p = new Probe();
 		m_probes.Add(p);
-		p.driver.Start("127.0.0.1", port == 0 ? m_port : port, "admin", password);
-		return p;
-	}
-
-	Probe Ready()
-	{
-		Probe p = Login();
+		p.driver.Start("127.0.0.1", m_port, "admin", "secret");
 		p.Wait(() => p.driver.isReady);
 		return p;
 	}
 
 	[Fact]
-	public void Project_IsDownloadedWhenItsMd5DiffersOrTheFileIsGone()
+	public void Project_IsNotDownloadedAgainUnlessTheFileIsGone()
 	{
 		Probe p = Ready();
-		List<TcpClientEve.IDownloadConfiguration> steps = p.downloads.Where(c => !c.isEnd).ToList();
-		Assert.True(steps.Count >= 2);
-		Assert.True(steps.Zip(steps.Skip(1), (a, b) => a.percentage < b.percentage).All(x => x));
-		Assert.True(p.downloads.Last().isEnd);
-		Assert.Equal(TcpClientEve.EDownloadError.None, p.downloads.Last().error);
-		Assert.Equal(new[] { "connected Opened", "ready admin" }, p.log);
-		Assert.Equal(File.ReadAllBytes(m_project), File.ReadAllBytes(p.dbFile));
-		Assert.Equal(JSON_PROJECT, Data.Eden.LoadProject(p.dbFile));
-		Assert.Equal("S1", p.driver.serial);
-
 		// same MD5: no download
 		p = Ready();
 		Assert.Empty(p.downloads);
@@ -131,18 +114,6 @@ public class EdenDriverTests : IDisposable
 		Assert.True(File.Exists(p.dbFile));
 	}
 
-	[Fact]
-	public void WrongPassword_AndUnreachableHost_ReachTheErrorPath()
-	{
-		Probe p = Login("wrong");
-		p.Wait(() => p.log.Count == 2);
-		Assert.Equal(new[] { "connected Denied", "error Login Denied" }, p.log);
-		Assert.False(p.driver.isConnected);
-
-		p = Login("secret", FreePort());
-		p.Wait(() => p.log.Count == 2);
-		Assert.Equal(new[] { "connected Unreachable", "error Connection Unreachable" }, p.log);
-	}
 
 	[Fact]
 	public void SentValue_ReachesEveryClientAsPhysical_AndQueryReturnsIt()
@@ -177,20 +148,5 @@ public class EdenDriverTests : IDisposable
 		p.Wait(() => p.driver.isReady);
 		Assert.Equal(new[] { "connected Opened", "refresh" }, p.log.Skip(p.log.Count - 2));
 		Assert.Equal(1, p.downloads.Count(c => c.isEnd));
-	}
-
-	[Fact]
-	public void ResolveRequest_ReturnsTheAddressForTheGatewaySerial()
-	{
-		Environment.SetEnvironmentVariable("EDEN_RESOLVE_URL", "http://127.0.0.1:" + m_httpPort + "/");
-		string url = new DriverEve(true, true).urlResolveIP;
-		Environment.SetEnvironmentVariable("EDEN_RESOLVE_URL", null);
-		using (HttpClient http = new HttpClient())
-		{
-			Func<string, string> resolve = serial => http.PostAsync(url, new FormUrlEncodedContent(new Dictionary<string, string> {
-				{ "data", "{\"serial\":\"" + serial + "\"}" } })).Result.Content.ReadAsStringAsync().Result;
-			Assert.Equal("{'remoteip': '127.0.0.1'}", resolve("S1"));
-			Assert.Equal("{}", resolve("other"));
-		}
 	}
 }

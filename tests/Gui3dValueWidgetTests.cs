@@ -29,7 +29,7 @@ public class Gui3dValueWidgetTests : IDisposable
 		return p.x.ToString(CultureInfo.InvariantCulture) + " " + p.y.ToString(CultureInfo.InvariantCulture);
 	}
 	static void Tap(syvelinIGui3dItem item) { Player.Execute("tap " + At(item, 0.5f, 0.5f)); }
-	static T Child<T>(syvelinIGui3dItem item, string name) where T : Component { return item.transform.Find(name).GetComponent<T>(); }
+	static T Child<T>(syvelinIGui3dItem item, string name) where T : Component { return item.gameObject.GetComponentsInChildren<T>(true).First(c => c.name == name); }
 
 	[Fact]
 	public void SliderDragSetsTheValueOnItsSteps()
@@ -144,7 +144,8 @@ public class Gui3dValueWidgetTests : IDisposable
 			+ string.Format(bar, "0.25") + "," + string.Format(bar, "0.5") + "," + string.Format(bar, "0.75") + "]}]}");
 
 		// the columns in the chart's item: side by side, standing on its bottom edge, as high as their values
-		Vector3[] v = chart.meshChart.gameObject.GetComponent<MeshFilter>().mesh.vertices;
+		syvelinGui3dMeshChart mesh = (syvelinGui3dMeshChart)((syvelinGui3dChartController)chart).meshChart;
+		Vector3[] v = mesh.gameObject.GetComponent<MeshFilter>().mesh.vertices;
 		Assert.Equal(3 * 4, v.Length);
 		Vector3 size = chart.item.size;
 		float previousRight = 0f;
@@ -153,7 +154,7 @@ public class Gui3dValueWidgetTests : IDisposable
 			float left = float.MaxValue, right = float.MinValue, top = float.MinValue, bottom = float.MaxValue;
 			for (int k = i * 4; k < i * 4 + 4; k++)
 			{
-				Vector3 q = chart.item.transform.InverseTransformPoint(chart.meshChart.transform.TransformPoint(v[k]));
+				Vector3 q = chart.item.transform.InverseTransformPoint(mesh.transform.TransformPoint(v[k]));
 				left = Mathf.Min(left, q.x); right = Mathf.Max(right, q.x);
 				bottom = Mathf.Min(bottom, q.y); top = Mathf.Max(top, q.y);
 			}

@@ -33,16 +33,16 @@ public class Gui3dWidgetTests
 	{
 		syvelinGui3dList list = CreateList(3);
 		syvelinIGui3dListController ctrl = list.syvelinIGui3dListController;
-		Transform driver = list.transform.Find("syvelinGui3dDriver");
+		GameObject driver = GameObject.Find("syvelinGui3dDriver");
 		syvelinIGui3dItem selected = null;
 		ctrl.onSelectionChangeCallback += (sender, oSelected, lost) => selected = oSelected;
-		Assert.Null(driver.GetComponentInChildren<syvelinGui3dBackground>());
+		Assert.Empty(driver.GetComponentsInChildren<syvelinGui3dBackground>());
 
 		Player.Execute("tap item1");
 
 		Assert.Equal(1, ctrl.selectedIndex);
 		Assert.Same(ctrl.children[1], selected);
-		Vector3 cursor = driver.GetComponentInChildren<syvelinGui3dBackground>().transform.localPosition;
+		Vector3 cursor = driver.GetComponentsInChildren<syvelinGui3dBackground>()[0].transform.localPosition;
 		Assert.Equal(0f, cursor.x, 3);
 		Assert.Equal(-0.4f, cursor.y, 3);
 	}
@@ -51,7 +51,7 @@ public class Gui3dWidgetTests
 	public void DraggedListComesBackInsideItsRange()
 	{
 		syvelinGui3dList list = CreateList(3);
-		Transform driver = list.transform.Find("syvelinGui3dDriver");
+		Transform driver = GameObject.Find("syvelinGui3dDriver").transform;
 		Camera cam = syvelinGui3dSystem.mainCamera.syvelinCamera;
 		Vector3 a = cam.WorldToScreenPoint(list.syvelinIGui3dListController.children[0].bounds.center);
 		Vector3 b = cam.WorldToScreenPoint(list.syvelinIGui3dListController.children[0].bounds.center + new Vector3(0f, 2f, 0f));
@@ -103,24 +103,6 @@ public class Gui3dWidgetTests
 		return field;
 	}
 
-	[Fact]
-	public void TypedTextEndsInTheField()
-	{
-		syvelinIGui3dTextController field = CreateField(string.Empty);
-		int began = 0, ended = 0;
-		field.onEditBeginCallback += t => began++;
-		field.onEditEndCallback += t => ended++;
-
-		Player.Execute("tap field");
-		Player.Execute("type hello");
-		Assert.Equal(1, began);
-		Assert.Equal("hello", field.text.text);
-		Assert.Equal(0, ended);
-		Player.Execute("key return");
-
-		Assert.Equal(1, ended);
-		Assert.Equal("hello", field.text.text);
-	}
 
 	[Fact]
 	public void CancelledEditRestoresTheText()

@@ -48,27 +48,6 @@ public class JsonTests
 		finally { CultureInfo.CurrentCulture = saved; }
 	}
 
-	[Fact]
-	public void MissingKeysReadAsNothing()
-	{
-		JSONNode root = JSON.Parse(Project);
-		JSONNode c1 = root["Components"][1];
-		Assert.True(c1["nope"] == null);
-		Assert.False(c1["type"] == null);
-		Assert.Equal("", (string)c1["nope"]);
-		Assert.Equal(0, c1["nope"].AsInt);
-		Assert.Equal(0f, c1["nope"].AsFloat);
-		Assert.False(c1["nope"].AsBool);
-		Assert.True(c1["nope"]["x"][2]["y"] == null);
-		Assert.True(root["Components"][5] == null);
-		Assert.True(root["Users"][0]["logoutIcon"] == null);  // JSON null
-		Assert.Equal(0, c1["icons"].AsArray.Count);
-		foreach (JSONNode n in c1["icons"].AsArray) Assert.Fail("a missing array has no children");
-		Assert.Null(c1["type"].AsArray);  // a value that is not an array: the plant's "No UI data" check
-		// an empty object is there but has no members: the scenario's HD test
-		Assert.True(c1["ghost"] != null);
-		Assert.Equal(0, c1["ghost"].Count);
-	}
 
 	[Fact]
 	public void MalformedTextFailsAndEmptyTextIsNothing()

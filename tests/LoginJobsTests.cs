@@ -44,11 +44,11 @@ public class LoginJobsTests : IDisposable
 	}
 
 	// The start as the program runs it, after its first frame
-	static syvelinIEdenSceneController Start()
+	static syvelinEdenSceneController Start()
 	{
 		new GameObject("Eden", typeof(syvelinEdenMain));
 		Player.Frame();
-		return GameObject.Find("Eden").GetComponent<syvelinEdenScene>().syvelinController;
+		return (syvelinEdenSceneController)GameObject.Find("Eden").GetComponent<syvelinEdenScene>().syvelinController;
 	}
 
 	static void Seed(string name, string host = "127.0.0.1", string password = PASSWORD, int favorite = 0)
@@ -193,7 +193,7 @@ public class LoginJobsTests : IDisposable
 		Assert.Equal(1, Data.Setting.LoadLogin("Home").FAVORITE);
 
 		Player.Reset();
-		syvelinIEdenSceneController scene = Start();
+		syvelinEdenSceneController scene = Start();
 		Until(Built);
 		Assert.True(scene.client.driver.isConnected);
 	}
@@ -202,7 +202,7 @@ public class LoginJobsTests : IDisposable
 	public void J6_StartedLoginSyncsAndBuildsThePlant()
 	{
 		Seed("Home");
-		syvelinIEdenSceneController scene = Start();
+		syvelinEdenSceneController scene = Start();
 		syvelinIGui3dLogin2ItemController home = Login("Home");
 		List<string> texts = new List<string>();
 		scene.client.driver.onStartCallback += d => texts.Add(home.slideItem.text.text);
@@ -223,7 +223,7 @@ public class LoginJobsTests : IDisposable
 	{
 		Seed("Bad", password: "wrong");
 		Seed("Nowhere", host: NOWHERE);
-		syvelinIEdenSceneController scene = Start();
+		syvelinEdenSceneController scene = Start();
 		foreach (string name in new[] { "Bad", "Nowhere" })
 		{
 			string text = scene.client.view.text.text;
@@ -241,7 +241,7 @@ public class LoginJobsTests : IDisposable
 	{
 		Seed("Home", host: NOWHERE);
 		Data.Setting.SaveLoginResolve(new Data.Setting.LoginResolve { NAME = "Home", DATA = "{\"serial\":\"" + SERIAL + "\",\"ip\":\"" + NOWHERE + ":18000\"}" });
-		syvelinIEdenSceneController scene = Start();
+		syvelinEdenSceneController scene = Start();
 		Run("tap " + At(Login("Home").slideItem.item));
 		Until(Built);
 
@@ -253,7 +253,7 @@ public class LoginJobsTests : IDisposable
 	{
 		Seed("Away", host: NOWHERE);
 		Seed("Home");
-		syvelinIEdenSceneController scene = Start();
+		syvelinEdenSceneController scene = Start();
 		Run("tap " + At(Login("Away").slideItem.item), "frames 2");
 		Assert.Equal("Connecting...", Login("Away").slideItem.text.text);
 		Run("tap " + At(Login("Home").slideItem.item));

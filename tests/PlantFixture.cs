@@ -19,7 +19,6 @@ public sealed class PlantFixture : IDisposable
 	public const string USER = "plant", PASSWORD = "secret";
 	public readonly string dir = Path.Combine(Path.GetTempPath(), "eden-plant-" + Guid.NewGuid().ToString("N"));
 	public readonly EveServer.Gateway gateway;
-	public readonly syvelinIEdenSceneController scene;
 	public syvelinIEdenScenePlantController plant { get { return GameObject.Find("m_scene_" + USER)?.GetComponent<syvelinEdenScenePlant>()?.syvelinController; } }
 
 	// before: runs once the gateway is up, before the start (e.g. values the gateway already holds).
@@ -58,7 +57,7 @@ public sealed class PlantFixture : IDisposable
 			Data.Setting.Create();
 			Data.Setting.SaveLogin(new Data.Setting.Login { NAME = "Plant", HOST = "127.0.0.1", USER = USER, PASSWORD = PASSWORD, FAVORITE = 1 });
 			if (before != null) before(this);
-			scene = new GameObject("Eden", typeof(syvelinEdenMain)).GetComponent<syvelinEdenScene>().syvelinController;
+			new GameObject("Eden", typeof(syvelinEdenMain));
 			Until(() => plant != null);
 			bool built = false;
 			plant.onEndBuildCallback += p => built = true;

@@ -19,7 +19,7 @@ public class PlantJobsTests
 		return Enumerable.Range(1, 4).Select(i => float.Parse(m.Groups[i].Value)).ToArray();
 	}
 
-	static string Text(string name) { return GameObject.Find(name).GetComponentInChildren<TextMesh>().text; }
+	static string Text(string name) { return GameObject.Find(name).GetComponentsInChildren<TextMesh>()[0].text; }
 
 	[Fact]
 	public void J9_DockTabsAndSwipesChangeTheMap_TheNavigatorFollowsAndDrivesIt()
@@ -95,7 +95,7 @@ public class PlantJobsTests
 		try
 		{
 			File.Copy(Path.Combine(AppContext.BaseDirectory, "UserData", DEMO), Path.Combine(dir, DEMO));
-			syvelinIEdenSceneController scene = new GameObject("Eden", typeof(syvelinEdenMain)).GetComponent<syvelinEdenScene>().syvelinController;
+			syvelinEdenSceneController scene = (syvelinEdenSceneController)new GameObject("Eden", typeof(syvelinEdenMain)).GetComponent<syvelinEdenScene>().syvelinController;
 			Player.Frame();
 			scene.BuildDemoScene();
 			bool built = false;

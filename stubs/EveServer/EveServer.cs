@@ -2,7 +2,7 @@
 // talks to. It listens on 127.0.0.1 only, checks the user and password, serves one project file (.eden) and
 // its MD5, keeps the parameter values in memory and sends each change to every connected client. It also
 // answers the public-IP resolve request (HTTP POST, form field data={"serial":"..."}) with
-// {'remoteip': '127.0.0.1'} for its own serial, {} otherwise.
+// {'remoteip': '<its own listening address>'} for its own serial, {} otherwise.
 //
 //   EveServer --project FILE.eden --user U --password P [--port 18000] [--serial S] [--http-port 18080]
 //
@@ -175,7 +175,7 @@ namespace EveServer
 					{
 						string body = new StreamReader(ctx.Request.InputStream).ReadToEnd();
 						JsonElement data = JsonDocument.Parse(HttpUtility.ParseQueryString(body)["data"]).RootElement;
-						if (data.GetProperty("serial").GetString() == m_serial) reply = "{'remoteip': '127.0.0.1'}";
+						if (data.GetProperty("serial").GetString() == m_serial) reply = "{'remoteip': '" + ((IPEndPoint)m_listener.LocalEndpoint).Address + "'}";
 					}
 					catch (Exception) { }
 					byte[] b = Encoding.UTF8.GetBytes(reply);

@@ -6,7 +6,7 @@ namespace UnityEngine
 {
 	public enum DeviceType { Desktop }
 
-	public static partial class Application
+	public static class Application
 	{
 		public static void OpenURL(string url) { Console.Out.WriteLine("OpenURL " + url); }
 		// EDEN_USER_DATA if set, else <program folder>/UserData.
@@ -16,12 +16,12 @@ namespace UnityEngine
 		}
 	}
 
-	public static partial class SystemInfo
+	public static class SystemInfo
 	{
 		public static DeviceType deviceType { get { return DeviceType.Desktop; } }
 	}
 
-	public static partial class Debug
+	public static class Debug
 	{
 		public static void Log(object message) { Console.Error.WriteLine(message); }
 		public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
@@ -29,19 +29,19 @@ namespace UnityEngine
 	}
 
 	// Fixed frame time: each frame lasts 1/30 s.
-	public static partial class Time
+	public static class Time
 	{
-		public const float FrameTime = 1f / 30f;
+		const float FrameTime = 1f / 30f;
 		public static float deltaTime { get { return FrameTime; } }
 		public static float time { get; internal set; }
 		public static int frameCount { get; internal set; }
 		public static float realtimeSinceStartup { get { return time; } }
 	}
 
-	// Screen size in pixels: 1024x768 unless the player sets it.
-	public static partial class Screen
+	// Screen size in pixels: 1024x768.
+	public static class Screen
 	{
-		public static int width { get; set; } = 1024;
-		public static int height { get; set; } = 768;
+		public static int width { get { return 1024; } }
+		public static int height { get { return 768; } }
 	}
 }

@@ -6,7 +6,7 @@ namespace UnityEngine
 {
 	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3 }
 
-	public partial class Camera : Behaviour
+	public class Camera : Behaviour
 	{
 		internal static readonly List<Camera> s_all = new List<Camera>();
 		public Color backgroundColor { get; set; } = new Color(0.19f, 0.3f, 0.47f, 0f);

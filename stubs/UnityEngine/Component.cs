@@ -1,7 +1,7 @@
 // Stand-in for Unity's engine: Component, Behaviour.
 namespace UnityEngine
 {
-	public partial class Component : Object
+	public class Component : Object
 	{
 		internal GameObject m_gameObject;
 		public GameObject gameObject { get { return m_gameObject; } }
@@ -10,7 +10,6 @@ namespace UnityEngine
 		public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
 
 		public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
-		public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
 
 		// Called when added to / removed from its GameObject.
 		internal virtual void OnAttach() { }
@@ -36,7 +35,7 @@ namespace UnityEngine
 		}
 	}
 
-	public partial class Behaviour : Component
+	public class Behaviour : Component
 	{
 		bool m_enabled = true;
 		public bool enabled

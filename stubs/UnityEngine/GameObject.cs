@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public partial class GameObject : Object
+	public class GameObject : Object
 	{
 		internal static readonly List<GameObject> s_all = new List<GameObject>();
 		internal readonly List<Component> m_components = new List<Component>();
@@ -66,11 +66,6 @@ namespace UnityEngine
 			List<T> l = new List<T>();
 			foreach (Component c in m_components) if (c is T t) l.Add(t);
 			return l.ToArray();
-		}
-		public T GetComponentInChildren<T>()
-		{
-			T[] all = GetComponentsInChildren<T>(false);
-			return all.Length > 0 ? all[0] : default(T);
 		}
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{

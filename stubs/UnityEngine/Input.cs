@@ -1,17 +1,17 @@
 // Stand-in for Unity's engine: Input and TouchScreenKeyboard, the device that the Player feeds from its commands.
 namespace UnityEngine
 {
-	public enum TouchPhase { Began, Moved, Stationary, Ended }
+	public enum TouchPhase { Stationary }
 	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27 }
 	public enum TouchScreenKeyboardType { Default, URL }
 
-	public partial struct Touch
+	public struct Touch
 	{
 		public Vector2 position { get; set; }
 	}
 
 	// One pointer: the mouse (button 0), also reported as touch 0 while it is down and on the frame it goes up.
-	public static partial class Input
+	public static class Input
 	{
 		internal static bool s_down, s_wasDown;
 		static Vector3 s_position;
@@ -32,7 +32,7 @@ namespace UnityEngine
 	}
 
 	// The on-screen keyboard: the one opened last gets the text the player types.
-	public partial class TouchScreenKeyboard
+	public class TouchScreenKeyboard
 	{
 		internal static TouchScreenKeyboard s_open;
 		public string text { get; set; }

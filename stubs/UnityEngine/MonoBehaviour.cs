@@ -6,7 +6,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public partial class MonoBehaviour : Behaviour
+	public class MonoBehaviour : Behaviour
 	{
 		internal static readonly List<MonoBehaviour> s_all = new List<MonoBehaviour>();
 		static readonly Dictionary<(Type, string, int), MethodInfo> s_methods = new Dictionary<(Type, string, int), MethodInfo>();
@@ -87,17 +87,17 @@ namespace UnityEngine
 		}
 	}
 
-	public partial class YieldInstruction { }
+	public class YieldInstruction { }
 
-	public sealed partial class WaitForSeconds : YieldInstruction
+	public sealed class WaitForSeconds : YieldInstruction
 	{
 		internal readonly float m_seconds;
 		public WaitForSeconds(float seconds) { m_seconds = seconds; }
 	}
 
-	public partial class AsyncOperation : YieldInstruction { }
+	public class AsyncOperation : YieldInstruction { }
 
-	public sealed partial class Coroutine : YieldInstruction
+	public sealed class Coroutine : YieldInstruction
 	{
 		internal readonly MonoBehaviour m_owner;
 		internal readonly IEnumerator m_routine;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public partial class Object
+	public class Object
 	{
 		string m_name = "";
 		internal bool m_destroyed;

@@ -4,14 +4,14 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public partial struct RaycastHit
+	public struct RaycastHit
 	{
 		public Vector3 point { get; set; }
 		public float distance { get; set; }
 		public Collider collider { get; set; }
 	}
 
-	public partial class Collider : Component
+	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }
@@ -36,7 +36,7 @@ namespace UnityEngine
 		}
 	}
 
-	public partial class BoxCollider : Collider
+	public class BoxCollider : Collider
 	{
 		public Vector3 center { get; set; }
 		public Vector3 size { get; set; } = Vector3.one;
@@ -49,7 +49,7 @@ namespace UnityEngine
 		public override Bounds bounds { get { return ToWorld(transform, new Bounds(center, size)); } }
 	}
 
-	public partial class MeshCollider : Collider
+	public class MeshCollider : Collider
 	{
 		Mesh m_mesh;
 		public Mesh sharedMesh
@@ -60,7 +60,7 @@ namespace UnityEngine
 		public override Bounds bounds { get { Mesh m = sharedMesh; return m != null ? ToWorld(transform, m.bounds) : base.bounds; } }
 	}
 
-	public static partial class Physics
+	public static class Physics
 	{
 		public const int DefaultRaycastLayers = ~(1 << 2);
 

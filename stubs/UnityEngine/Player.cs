@@ -1,6 +1,6 @@
 // Stand-in for Unity's engine: the player loop (the stand-in's own, not Unity's). It runs the frames and turns
 // typed commands into input: tap X Y | tap NAME | drag X1 Y1 X2 Y2 | type TEXT | key return|backspace|escape |
-// frames N | screen W H | pause | resume | dump | quit. Screen coordinates: pixels, origin bottom-left.
+// frames N | pause | resume | dump | quit. Screen coordinates: pixels, origin bottom-left.
 using System;
 using System.Collections;
 using System.Diagnostics;
@@ -11,7 +11,7 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public static partial class Player
+	public static class Player
 	{
 		static bool s_quit;
 		static readonly CultureInfo s_inv = CultureInfo.InvariantCulture;
@@ -65,8 +65,6 @@ namespace UnityEngine
 			Resources.Clear();
 			Time.time = 0f;
 			Time.frameCount = 0;
-			Screen.width = 1024;
-			Screen.height = 768;
 			s_quit = false;
 		}
 
@@ -102,8 +100,8 @@ namespace UnityEngine
 			{
 				case "tap":
 					Vector3 p;
-					if (a.Length == 3 && float.TryParse(a[1], NumberStyles.Float, s_inv, out p.x) && float.TryParse(a[2], NumberStyles.Float, s_inv, out p.y)) { }
-					else if (!Locate(arg, out p)) { Console.WriteLine("no object " + arg); return; }
+					if (!(a.Length == 3 && float.TryParse(a[1], NumberStyles.Float, s_inv, out p.x) && float.TryParse(a[2], NumberStyles.Float, s_inv, out p.y))
+						&& !Locate(arg, out p)) { Console.WriteLine("no object " + arg); return; }
 					Pointer(p.x, p.y, true);
 					Pointer(p.x, p.y, false);
 					break;
@@ -132,11 +130,6 @@ namespace UnityEngine
 						int wait = (int)((i + 1) * 1000 * Time.deltaTime - w.ElapsedMilliseconds);
 						if (wait > 0) System.Threading.Thread.Sleep(wait);
 					}
-					break;
-				case "screen":
-					Screen.width = int.Parse(a[1]);
-					Screen.height = int.Parse(a[2]);
-					Frame();
 					break;
 				case "pause":
 				case "resume":

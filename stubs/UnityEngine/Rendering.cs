@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public partial class Renderer : Component
+	public class Renderer : Component
 	{
 		Material m_material;
 		bool m_own;
@@ -31,7 +31,7 @@ namespace UnityEngine
 		}
 	}
 
-	public partial class MeshRenderer : Renderer
+	public class MeshRenderer : Renderer
 	{
 		// The text's box when there is a TextMesh, else the mesh's, in world space.
 		public override Bounds bounds
@@ -46,13 +46,13 @@ namespace UnityEngine
 		}
 	}
 
-	public partial class MeshFilter : Component
+	public class MeshFilter : Component
 	{
 		public Mesh sharedMesh { get; set; }
 		public Mesh mesh { get { return sharedMesh ?? (sharedMesh = new Mesh()); } set { sharedMesh = value; } }
 	}
 
-	public partial class Mesh : Object
+	public class Mesh : Object
 	{
 		Vector3[] m_vertices = new Vector3[0];
 		public Vector3[] vertices { get { return (Vector3[])m_vertices.Clone(); } set { m_vertices = value ?? new Vector3[0]; RecalculateBounds(); } }
@@ -77,13 +77,13 @@ namespace UnityEngine
 		}
 	}
 
-	public partial class Shader : Object
+	public class Shader : Object
 	{
 		public static Shader Find(string name) { return new Shader { name = name }; }
 	}
 
 	// Properties are kept by name; a colour not set reads white, a scale one.
-	public partial class Material : Object
+	public class Material : Object
 	{
 		readonly Dictionary<string, Color> m_colors = new Dictionary<string, Color>();
 		readonly Dictionary<string, float> m_floats = new Dictionary<string, float>();
@@ -123,7 +123,7 @@ namespace UnityEngine
 		public bool SetPass(int pass) { return true; }
 	}
 
-	public static partial class GL
+	public static class GL
 	{
 		public const int QUADS = 7;
 		public static void Begin(int mode) { }

@@ -5,7 +5,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public static partial class Resources
+	public static class Resources
 	{
 		static readonly Dictionary<(string, Type), Object> s_cache = new Dictionary<(string, Type), Object>();
 		internal static void Clear() { s_cache.Clear(); }

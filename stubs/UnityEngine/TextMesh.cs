@@ -8,9 +8,9 @@ namespace UnityEngine
 	public enum TextAlignment { Left }
 	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
-	public partial class Font : Object { }
+	public class Font : Object { }
 
-	public partial class TextMesh : Component
+	public class TextMesh : Component
 	{
 		public string text { get; set; } = "";
 		public Font font { get; set; }

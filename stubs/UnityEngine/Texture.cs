@@ -9,7 +9,7 @@ namespace UnityEngine
 	public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
 	public enum TextureWrapMode { Clamp }
 
-	public partial class Texture : Object
+	public class Texture : Object
 	{
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
@@ -17,7 +17,7 @@ namespace UnityEngine
 	}
 
 	// Pixels are kept bottom row first, as Unity does.
-	public partial class Texture2D : Texture
+	public class Texture2D : Texture
 	{
 		Color32[] m_pixels;
 
@@ -64,17 +64,18 @@ namespace UnityEngine
 		}
 	}
 
-	public partial class RenderTexture : Texture
+	public class RenderTexture : Texture
 	{
 		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; }
 	}
 
 	// The camera device: while playing, a fixed gradient image.
-	public partial class WebCamTexture : Texture
+	public class WebCamTexture : Texture
 	{
 		public bool isPlaying { get; private set; }
 
 		public WebCamTexture(int width, int height) { this.width = width; this.height = height; }
+		public WebCamTexture(int width, int height, int requestedFPS) : this(width, height) { }
 
 		public void Play() { isPlaying = true; }
 		public void Stop() { isPlaying = false; }

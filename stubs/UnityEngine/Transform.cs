@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public partial class Transform : Component
+	public class Transform : Component
 	{
 		Transform m_parent;
 		internal readonly List<Transform> m_children = new List<Transform>();
@@ -47,7 +47,6 @@ namespace UnityEngine
 		public void Rotate(Vector3 eulers) { m_localRotation = m_localRotation * Quaternion.Euler(eulers); }
 
 		public Transform parent { get { return m_parent; } set { SetParent(value, true); } }
-		public Transform root { get { return m_parent != null ? m_parent.root : this; } }
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			if (p == m_parent) return;
@@ -71,18 +70,5 @@ namespace UnityEngine
 			if (m_parent != null) m_parent.m_children.Remove(this);
 			m_parent = null;
 		}
-
-		// A child by name, or a path of names "a/b".
-		public Transform Find(string n)
-		{
-			Transform t = this;
-			foreach (string part in n.Split('/'))
-			{
-				t = t.m_children.Find(c => c.name == part);
-				if (t == null) return null;
-			}
-			return t;
-		}
-		public bool IsChildOf(Transform p) { return this == p || (m_parent != null && m_parent.IsChildOf(p)); }
 	}
 }

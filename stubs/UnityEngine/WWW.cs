@@ -7,13 +7,13 @@ using System.Threading.Tasks;
 
 namespace UnityEngine
 {
-	public partial class WWWForm
+	public class WWWForm
 	{
 		internal readonly List<KeyValuePair<string, string>> m_fields = new List<KeyValuePair<string, string>>();
 		public void AddField(string fieldName, string value) { m_fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
 	}
 
-	public partial class WWW : IDisposable
+	public class WWW : IDisposable
 	{
 		static readonly HttpClient s_http = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 		readonly Task m_task;

@@ -1,8 +1,4 @@
-using UnityEngine;
-
 public interface syvelinIGui3dChartController : syvelinIGui3dBaseController
 {
-	syvelinIGui3dMeshChart meshChart { get; }
-
 	void BuildFromJsonData(string strJsonData);
 }

@@ -184,7 +184,7 @@ namespace syvelin.Eden
 			syvelin.Storage.Data.Setting.LocalDbMb5 local = syvelin.Storage.Data.Setting.LoadLocalDbMd5(serial);
 			if (local == null || local.MD5 != md5 || !File.Exists(file))
 			{
-				byte[] data = eve.DownloadProject(md5, delegate(TcpClientEve.IDownloadConfiguration iDownload) {
+				byte[] data = eve.DownloadProject(delegate(TcpClientEve.IDownloadConfiguration iDownload) {
 					post(session, delegate { if (onDonwloadingDbCallback != null) onDonwloadingDbCallback(this, iDownload); });
 				});
 				try

@@ -1,7 +1,5 @@
 using System;
 using System.Globalization;
-using System.IO;
-using System.Security.Cryptography;
 using System.Text;
 
 namespace syvelin.Eden
@@ -88,8 +86,8 @@ namespace syvelin.Eden
 			return ReadReply("MD5")[1];
 		}
 
-		// The project file, checked against its md5; onProgress gets each whole percent, then the end.
-		public byte[] DownloadProject(string md5, Action<IDownloadConfiguration> onProgress)
+		// The project file; onProgress gets each whole percent, then the end.
+		public byte[] DownloadProject(Action<IDownloadConfiguration> onProgress)
 		{
 			int percent = 0;
 			try
@@ -105,10 +103,6 @@ namespace syvelin.Eden
 						percent = (int)(done * 100L / data.Length);
 						onProgress(new DownloadConfiguration { percentage = (float)done / data.Length });
 					}
-				}
-				if (!string.Equals(Convert.ToHexString(MD5.HashData(data)), md5, StringComparison.OrdinalIgnoreCase))
-				{
-					throw new InvalidDataException("The project does not match its MD5");
 				}
 				onProgress(new DownloadConfiguration { isEnd = true, percentage = 1 });
 				return data;

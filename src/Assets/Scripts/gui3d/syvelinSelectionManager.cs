@@ -17,10 +17,8 @@ public class syvelinSelectionManager : MonoBehaviour
 		public Camera camera;               // the camera through which objectSelected was found
 		public Vector2 position;            // pointer, screen pixels
 		public Vector2 positionStart;       // where the press began
-		public Vector2 delta;               // movement since the last event
 		public Vector2[] touches;           // every touch of this frame (two for a pinch)
 		public bool isDragged;              // moved past the drag threshold during this press
-		public float timeStart;             // Time.time of the press
 
 		// The pointer in the world, on the plane at depth z
 		public Vector3 WorldPoint(float z)
@@ -36,7 +34,7 @@ public class syvelinSelectionManager : MonoBehaviour
 	RaycastHit _hitInfo;
 	SelectionData _data;               // the press in progress, or null
 	GameObject _over;
-	Vector2 _last;
+	int _screenWidth, _screenHeight;
 
 	public RaycastHit syvelinHitInfo { get { return _hitInfo; } }
 
@@ -44,14 +42,10 @@ public class syvelinSelectionManager : MonoBehaviour
 
 	void Awake() { _camera = GetComponent<Camera>(); }
 
-	int _screenWidth, _screenHeight;
 	void Update()
 	{
 		syvelin.Unity.syvelinSystem.CheckScreen(ref _screenWidth, ref _screenHeight);
-		bool down = Input.GetMouseButton(0);
-		Vector2 p = Input.mousePosition;
-		TouchPhase phase = !down ? TouchPhase.Ended : _data == null ? TouchPhase.Began : p != _last ? TouchPhase.Moved : TouchPhase.Stationary;
-		syvelinDispacthStatus(down ? 1 : 0, phase, p);
+		syvelinDispacthStatus(Input.GetMouseButton(0) ? 1 : 0, TouchPhase.Stationary, Input.mousePosition);
 	}
 
 	// One pointer state: status > 0 while pressed
@@ -97,7 +91,6 @@ public class syvelinSelectionManager : MonoBehaviour
 			send_as(d, EStatus.Up);
 			send_as(d, EStatus.Clicked);
 		}
-		_last = position;
 	}
 
 	// The nearest interactive object under the pointer, through the cameras from the highest depth down
@@ -132,14 +125,12 @@ public class syvelinSelectionManager : MonoBehaviour
 		d.camera = oCamera;
 		d.position = position;
 		d.touches = touches(position);
-		d.timeStart = Time.time;
 		return d;
 	}
 
 	void update_data(GameObject over, Vector2 position)
 	{
 		_data.objectOver = over;
-		_data.delta = position - _data.position;
 		_data.position = position;
 		_data.touches = touches(position);
 	}

@@ -2,8 +2,6 @@ using UnityEngine;
 
 public interface syvelinIGui3dMeshChart
 {
-	GameObject gameObject { get; }
-	Transform transform { get; }
 	EChartType eType { get; set; }
 
 	void SetLine(Vector3[] positions, Color[] colors);

@@ -8,13 +8,12 @@ public class syvelinIBeaconReceiver : MonoBehaviour, syvelinIIBeaconReceiverCont
 
 	public string uuid;
 	public string region;
-	public bool isRunning;
 
 	public syvelinIIBeaconReceiverController syvelinController { get { return this; } }
 	public syvelinOnBeaconCallback onArrivedCallback { get; set; }
 	public syvelinOnBeaconCallback onOutOfRangeCallback { get; set; }
 	public syvelinOnRangeChangedCallback onRangeChangedCallback { get; set; }
 
-	public void Start() { isRunning = true; }
-	public void Stop() { isRunning = false; }
+	public void Start() { }
+	public void Stop() { }
 }

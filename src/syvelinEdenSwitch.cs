@@ -24,7 +24,7 @@ public class syvelinEdenSwitch : MonoBehaviour
         get { return _componentGui; }
     }
     //- Methods -----------------------------------------------
-    void Awake()
+    protected virtual void Awake()
     {
         useGUILayout = false;
 
@@ -104,9 +104,24 @@ public class syvelinEdenSwitch : MonoBehaviour
         syvelinGui3dSystem.ShowModalRegionUnder(_btnBox.item, true, false, new syvelinModalRegionFocusCallback(syvelin_OnLostFocus));
         syvelinGui3dSystem.SetBlurredBackground(_btnBox.item);
     }
-    protected virtual void syvelin_OnLostFocus()
+    // the buttons box over the component, which is hidden meanwhile
+    protected void show_popup_box()
+    {
+        _btnBox.item.isActive = true;
+        select_button();
+        _btn.item.mesh.isTrasparent = true;
+        _btnBox.text.text = string.Empty;
+        _btnBox.item.size = _btnBox.bestFitSize;
+        Vector3 center = _btn.item.gameObject.GetComponent<Renderer>().bounds.center;
+        _btnBox.item.transform.position = new Vector3(center.x - _btnBox.item.size.x * 0.5f, center.y + _btnBox.item.size.y * 0.5f, 0f);
+        _btnBox.item.MoveInsideScreen();
+        syvelinGui3dSystem.ShowModalRegionUnder(_btnBox.item, true, true, new syvelinModalRegionFocusCallback(syvelin_OnLostFocus));
+        syvelinGui3dSystem.SetBlurredBackground(_btnBox.item);
+    }
+    void syvelin_OnLostFocus()
     {
         _btnBox.item.isActive = false;
+        _btn.item.mesh.isTrasparent = _componentGui.viewMode == syvelinEEdenConponentGuiViewMode.Hidden;
     }
     protected virtual void syvelin_OnBox_Select(syvelinIGui3dButtonController oBtn, int id)
     {
@@ -166,6 +181,10 @@ public class syvelinEdenSwitch : MonoBehaviour
             }
         }
     }
+    protected virtual bool waiting_response()
+    {
+        return _edenController.waitingResponse;
+    }
     protected void refresh_status()
     {
         if (_componentGui.viewMode == syvelinEEdenConponentGuiViewMode.Hidden)
@@ -174,7 +193,7 @@ public class syvelinEdenSwitch : MonoBehaviour
             _background.item.mesh.isTrasparent = true;
         }
 
-        if (_edenController.waitingResponse)
+        if (waiting_response())
             waiting_state();
         else
             refresh_gui();

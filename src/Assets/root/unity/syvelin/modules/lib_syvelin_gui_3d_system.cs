@@ -94,7 +94,7 @@ public class syvelinGui3dSystem
   { get { return _colorEmpty; } set { _colorEmpty = value; } }
 
   public static bool isModalRegionActive
-  { get { return _modalRegion != null && _modalRegion.gameObject.activeSelf; } }
+  { get { return _modalRegion.gameObject.activeSelf; } }
 
   public static Color modalRegionColor
   { get { return _modalRegionColor; } set { _modalRegionColor = value; } }

@@ -52,6 +52,11 @@ public class syvelinGui3dMeshBarGraph : syvelinIGui3dMeshBarGraph
             if (_isEmpty != value)
             {
                 _isEmpty = value;
+                if (!_isEmpty)
+                {
+                    _meshFilter.mesh = syvelin3dMeshBuilder.BarGraph(_size.x, _size.y, _barsCount, _size.x / (_barsCount * 2), _meshFilter.mesh);
+                    SetDefaultColors();
+                }
                 update_mesh();
             }
         }
@@ -237,7 +242,7 @@ public class syvelinGui3dMeshBarGraph : syvelinIGui3dMeshBarGraph
 			arrColors[index].a = 
 			arrColors[index + 1].a = 
 			arrColors[index + 2].a = 
-			arrColors[index + 3].a = _minAlpha;
+			arrColors[index + 3].a = (i < _lastIndex) ? _maxAlpha : _minAlpha;
 		}
 		
 		_meshFilter.mesh.colors = arrColors;        
@@ -268,6 +273,12 @@ public class syvelinGui3dMeshBarGraph : syvelinIGui3dMeshBarGraph
             }
             else
                 return;
+
+        if (_isEmpty)
+        {
+            _lastIndex = newIndex;
+            return;
+        }
 		
 		Color[] arrColors = _meshFilter.mesh.colors;
 		

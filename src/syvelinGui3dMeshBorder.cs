@@ -218,8 +218,8 @@ public class syvelinGui3dMeshBorder : syvelinIGui3dMeshBorder
             float scaleY = _size.y * _scale.y;
 
             _meshFilter.mesh = syvelin3dMeshBuilder.Border(
-                _size.x,
-                _size.y,
+                scaleX,
+                scaleY,
                 _thickness,
                 _isInner,
                 _cornerRadius,

@@ -41,4 +41,23 @@ public class Gui3dSelectionTests : IDisposable
 		Player.Execute("drag " + At(item, 0.5f, 0.5f) + " " + At(item, 2f, 0.5f));
 		Assert.Equal("down up lost ", log);
 	}
+
+	[Fact]
+	public void TapGoesToTheNearestOfTwoOverlappingButtons()
+	{
+		string log = "";
+		float z = syvelinGui3dSystem.mainCamera.transform.position.z;
+		syvelinIGui3dItem far = syvelinGui3dSystem.Create3dButton().syvelinController.item;
+		syvelinIGui3dItem near = syvelinGui3dSystem.Create3dButton().syvelinController.item;
+		foreach (syvelinIGui3dItem item in new[] { far, near })
+		{
+			item.size = new Vector3(0.5f, 0.2f, 0f);
+			item.selectionCallbacks.onClickedCallback += d => log += (item == near ? "near " : "far ");
+		}
+		far.transform.position = new Vector3(-0.25f, 0.1f, z + 2f);
+		near.transform.position = new Vector3(-0.25f, 0.1f, z + 1f);
+
+		Player.Execute("tap " + At(near, 0.5f, 0.5f));
+		Assert.Equal("near ", log);
+	}
 }

@@ -135,6 +135,25 @@ public class Gui3dValueWidgetTests : IDisposable
 	}
 
 	[Fact]
+	public void BarGraphKeepsItsValueThroughEmptyingRecolouringAndNewLimits()
+	{
+		syvelinIGui3dBarGraphController bars = syvelinGui3dSystem.Create3dBarGraph().syvelinController;
+		Place(bars.item, new Vector3(2f, 0.5f, 0f));
+		syvelinGui3dMeshBarGraph mesh = (syvelinGui3dMeshBarGraph)bars.meshBarGraph;
+		Func<int> lit = () => mesh.mesh.colors.Count(c => c.a == 1f) / 4;
+
+		mesh.isEmpty = true;
+		bars.value = 0.5f;	// 10 of the 20 bars, shown once the graph is back
+		mesh.isEmpty = false;
+		Assert.Equal(20 * 4, mesh.mesh.vertexCount);
+		Assert.Equal(10, lit());
+		mesh.SetColor(Color.blue, 0);
+		Assert.Equal(10, lit());
+		bars.max = 2f;
+		Assert.Equal(5, lit());
+	}
+
+	[Fact]
 	public void ChartFedBarsDrawsOneColumnPerBar()
 	{
 		syvelinIGui3dChartController chart = syvelinGui3dSystem.Create3dChart().syvelinController;

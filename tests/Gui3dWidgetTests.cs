@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -105,6 +106,14 @@ public class Gui3dWidgetTests
 
 
 	[Fact]
+	public void TextIsClippedAtItsContainersBottom()
+	{
+		syvelinIGui3dTextController field = CreateField("x");	// anchored on the left middle of 1 x 0.2
+
+		Assert.Equal(-0.1f, field.text.gameObject.GetComponent<Renderer>().material.GetFloat("_MaxY"), 3);
+	}
+
+	[Fact]
 	public void CancelledEditRestoresTheText()
 	{
 		syvelinIGui3dTextController field = CreateField("old");
@@ -117,6 +126,50 @@ public class Gui3dWidgetTests
 
 		Assert.Equal(1, cancelled);
 		Assert.Equal("old", field.text.text);
+	}
+
+	[Fact]
+	public void ScreenChangeReachesAnItemOnceAndNotAfterItIsDestroyed()
+	{
+		syvelinGui3dButton button = syvelinGui3dSystem.Create3dButton();
+		int changed = 0;
+		button.syvelinController.item.onScreenChangedCallback += (w, h) => changed++;
+		Player.Frame();	// the toolkit's first frame raises the screen change
+		Assert.Equal(1, changed);
+
+		Object.Destroy(button.gameObject);
+		Player.Frame();
+		new GameObject("second", typeof(syvelinSelectionManager));	// its first frame raises it again
+		Player.Frame();
+		Assert.Equal(1, changed);
+	}
+
+	[Fact]
+	public void ScaledBorderIsBuiltAtItsScaleInTheMiddleOfItsSize()
+	{
+		GameObject o = new GameObject("border");
+		syvelinGui3dMeshBorder border = new syvelinGui3dMeshBorder();
+		border.Init(o);
+		border.size = new Vector3(2f, 1f, 0f);
+		border.scale = new Vector3(0.5f, 0.5f, 1f);
+		border.Update();
+
+		Vector3[] v = o.GetComponent<MeshFilter>().mesh.vertices;
+		Assert.Equal(0.5f, v.Min(p => p.x), 3);
+		Assert.Equal(1.5f, v.Max(p => p.x), 3);
+		Assert.Equal(-0.25f, v.Max(p => p.y), 3);
+		Assert.Equal(-0.75f, v.Min(p => p.y), 3);
+	}
+
+	[Fact]
+	public void DestroyedCameraBlurReleasesItsTexture()
+	{
+		GameObject o = new GameObject("blur_camera", typeof(Camera), typeof(syvelinGui3dCameraBlur));
+		RenderTexture texture = o.GetComponent<syvelinGui3dCameraBlur>().syvelinController.texture;
+
+		Object.Destroy(o);
+		Player.Frame();
+		Assert.False(texture);
 	}
 
 	[Fact]

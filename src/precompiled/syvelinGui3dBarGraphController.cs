@@ -9,8 +9,8 @@ public class syvelinGui3dBarGraphController : syvelinGui3dWidgetController, syve
 	private float						_value = 0f;
 
 	public syvelinIGui3dMeshBarGraph meshBarGraph { get { return _meshBarGraph; } }
-	public float min { get { return _min; } set { _min = value; } }
-	public float max { get { return _max; } set { _max = value; } }
+	public float min { get { return _min; } set { _min = value; show_value(); } }
+	public float max { get { return _max; } set { _max = value; show_value(); } }
 	public float value { get { return _value; } set { _value = value; show_value(); } }
 
 	protected override void onAwakeWidget(GameObject oObj)

@@ -20,6 +20,7 @@ public class syvelinGui3dCameraBlur : MonoBehaviour {
 	}
 	void OnDestroy() {
 		_controller.onDestroy();
+		Destroy(m_mat);
 	}
 	void OnEnable() {
 		

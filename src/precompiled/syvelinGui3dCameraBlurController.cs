@@ -16,6 +16,7 @@ public class syvelinGui3dCameraBlurController : syvelinIGui3dCameraBlurControlle
 	public void onDestroy()
 	{
 		_camera.targetTexture = null;
+		Object.Destroy(_texture);
 	}
 
 	// the item's bounds in the camera's viewport: the texture offset and size that show it

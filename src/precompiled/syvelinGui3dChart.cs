@@ -192,7 +192,7 @@ public class syvelinGui3dChart : MonoBehaviour {
 
 			step_no[cnt] = cnt + 1;
 			System.Array.Resize<float>(ref percent, percent.Length + step_no[cnt]);
-			System.Array.Resize<Color>(ref colors, percent.Length + step_no[cnt]);
+			System.Array.Resize<Color>(ref colors, colors.Length + step_no[cnt]);
 
 			for (int cnt2 = 0; cnt2 < step_no[cnt]; cnt2++) {
 				percent[offset + cnt2] = (float)syvelinMathUtility.CreateRandomFloat(0.05f,0.4f);

@@ -12,6 +12,7 @@ public class syvelinGui3dVideoStreamController : syvelinGui3dWidgetController, s
 	private syvelinIGui3dButtonController	_image;
 	private Texture2D						_frame;
 	private Coroutine						_stream;
+	private WWW								_www;		// the snapshot download in progress
 
 	public string url { get; set; }
 	public string format { get; set; }	// as the gateway names it; a frame is decoded from its own content
@@ -26,6 +27,7 @@ public class syvelinGui3dVideoStreamController : syvelinGui3dWidgetController, s
 	public void Start()
 	{
 		if (_stream != null) { _behaviour.StopCoroutine(_stream); }
+		if (_www != null) { _www.Dispose(); _www = null; }
 		_stream = string.IsNullOrEmpty(url) ? null : _behaviour.StartCoroutine(co_stream(url));
 	}
 
@@ -40,6 +42,12 @@ public class syvelinGui3dVideoStreamController : syvelinGui3dWidgetController, s
 		_image.item.mesh.isTrasparent = true;
 	}
 
+	public override void onDestroy()
+	{
+		if (_www != null) { _www.Dispose(); _www = null; }
+		base.onDestroy();
+	}
+
 	protected override void update_presentation()
 	{
 		base.update_presentation();
@@ -51,7 +59,7 @@ public class syvelinGui3dVideoStreamController : syvelinGui3dWidgetController, s
 		bool bFirst = true;
 		while (_baseItem.isActiveInHierarchy)
 		{
-			WWW www = new WWW(strUrl);
+			WWW www = _www = new WWW(strUrl);
 			while (!www.isDone)
 			{
 				if (bFirst && onFirstFrameCallback != null) { onFirstFrameCallback(this, www.progress * 0.9f); }
@@ -73,6 +81,7 @@ public class syvelinGui3dVideoStreamController : syvelinGui3dWidgetController, s
 				_textItem.Update();
 			}
 			www.Dispose();
+			_www = null;
 			yield return new WaitForSeconds(c_pollTime);
 		}
 		_stream = null;

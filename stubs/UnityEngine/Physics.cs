@@ -1,6 +1,5 @@
 // Stand-in for Unity's engine: Collider, BoxCollider, MeshCollider, Physics raycasts (against world bounding boxes).
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -64,7 +63,8 @@ namespace UnityEngine
 	{
 		public const int DefaultRaycastLayers = ~(1 << 2);
 
-		// Every enabled collider of an active object in the mask that the ray meets, nearest first.
+		// Every enabled collider of an active object in the mask that the ray meets, in no set order (as in Unity;
+		// here the order the objects were made).
 		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
 		{
 			List<RaycastHit> hits = new List<RaycastHit>();
@@ -74,7 +74,7 @@ namespace UnityEngine
 				foreach (Collider c in g.GetComponents<Collider>())
 					if (c.enabled && c.Raycast(ray, out RaycastHit h, maxDistance)) hits.Add(h);
 			}
-			return hits.OrderBy(h => h.distance).ToArray();
+			return hits.ToArray();
 		}
 	}
 }

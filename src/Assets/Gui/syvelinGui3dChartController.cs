@@ -217,8 +217,8 @@ public class syvelinGui3dChartController : syvelinIGui3dBaseController, syvelinI
 			float z = oChartData.mesh.gameObject.transform.localPosition.z;
 			float min = oChartData.min;
 			float max = oChartData.max;
-			float shiff = oChartData.min / (oChartData.max - oChartData.min);
-			float delta = max - min;
+			float delta = (max != min) ? max - min : 1.0f;
+			float shiff = oChartData.min / delta;
 			switch( oChartData.eOrientation )
 			{
 			case EChartOrientation.Horizontal:

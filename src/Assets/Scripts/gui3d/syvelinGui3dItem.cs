@@ -39,6 +39,7 @@ public class syvelinGui3dItem : syvelinIGui3dItem {
 			}
 			else
 			{
+				syvelinSystem.onScreenChangedCallback -= _on_screen_changed;
 				syvelinSystem.onScreenChangedCallback += _on_screen_changed;
 			}
 			_onScreenChangedCallback = value;
@@ -206,7 +207,7 @@ public class syvelinGui3dItem : syvelinIGui3dItem {
 	}
 	public void MoveInsideScreen()
 	{
-		var bounds = _c_collider.bounds;
+		var bounds = this.bounds;
 		var position = _transform.position;
 		Vector3 max = bounds.max;
 		Vector3 min = bounds.min;

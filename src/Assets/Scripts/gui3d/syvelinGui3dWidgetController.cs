@@ -29,7 +29,7 @@ public abstract class syvelinGui3dWidgetController : syvelinIGui3dBaseController
 		onAwakeWidget(oObj);
 		update_presentation();
 	}
-	public void onDestroy()
+	public virtual void onDestroy()
 	{
 		_baseItem.Term();
 	}

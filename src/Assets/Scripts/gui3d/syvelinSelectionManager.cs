@@ -102,7 +102,9 @@ public class syvelinSelectionManager : MonoBehaviour
 		foreach (Camera c in cameras)
 		{
 			if (c == null || !c.isActiveAndEnabled) continue;
-			foreach (RaycastHit hit in Physics.RaycastAll(c.ScreenPointToRay(position), c.farClipPlane, c.cullingMask))
+			RaycastHit[] hits = Physics.RaycastAll(c.ScreenPointToRay(position), c.farClipPlane, c.cullingMask);
+			System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
+			foreach (RaycastHit hit in hits)
 			{
 				syvelinSelectable s = hit.collider.GetComponent<syvelinSelectable>();
 				if (s == null || !s.enabled) continue;

@@ -229,15 +229,15 @@ public class syvelinGui3dMeshText : syvelinIGui3dMeshText
 	private	void	_update_text_mesh()
 	{
 		int   fs = (int)(_fontSize * syvelinSystem.height * _resolution);
-		float cs = _fontSize * 10.0f/(float)fs;
 		if (fs > 300)
 		{
 			fs = 300;
 		}
-		if (fs < 0)
+		if (fs < 1)
 		{
-			fs = 0;
+			fs = 1;
 		}
+		float cs = _fontSize * 10.0f/(float)fs;
 		if (cs < 0.01F)
 		{
 			cs = 0.01F;
@@ -324,7 +324,7 @@ public class syvelinGui3dMeshText : syvelinIGui3dMeshText
 			_meshText.GetComponent<Renderer>().material.SetFloat("_MinX", -pos.x);
 			_meshText.GetComponent<Renderer>().material.SetFloat("_MaxX", _containerSize.x - pos.x);
 			_meshText.GetComponent<Renderer>().material.SetFloat("_MinY", -pos.y);
-			_meshText.GetComponent<Renderer>().material.SetFloat("_MaxY", -_containerSize.y);			
+			_meshText.GetComponent<Renderer>().material.SetFloat("_MaxY", -_containerSize.y - pos.y);			
 		}
 	}
 }

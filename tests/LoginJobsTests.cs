@@ -129,7 +129,10 @@ public class LoginJobsTests : IDisposable
 	public void J2_AddedLoginIsListedAndSaved()
 	{
 		Seed("Login");	// a saved login with the new row's default name: the new row is "Login*"
-		Start();
+		syvelinIGui3dLogin2Controller view = Start().login;
+		List<string> added = new List<string>(), changed = new List<string>();
+		view.onAddCallback += (s, item) => added.Add(item.properties.name);
+		view.onChangedCallback += (s, item, old) => changed.Add(item.properties.name);
 		Run("tap _right", "frames 2");
 		Type("_txtNameValue", "Login*".Length, "Home");
 		Type("_txtHostValue", 0, "127.0.0.1");
@@ -137,6 +140,9 @@ public class LoginJobsTests : IDisposable
 		Type("_txtPasswordValue", 0, PASSWORD);
 		Run("tap _bgColor", "tap 400 400", "tap _bgColor", "tap _bgColorText", "tap 600 500", "tap _bgColorText");
 		Run("tap _bgImage", "frames 3", "tap _bgImage", "tap _left", "frames 2");
+		// reported as an add, not as a change of the row "Login*"
+		Assert.Equal(new[] { "Home" }, added);
+		Assert.Empty(changed);
 
 		Assert.Equal(new[] { "Home", "Login" }, Data.Setting.LoadAllLogins().Select(l => l.NAME).OrderBy(n => n));
 		Data.Setting.Login login = Data.Setting.LoadLogin("Home");
@@ -155,6 +161,9 @@ public class LoginJobsTests : IDisposable
 		Seed("Home");
 		Data.Setting.SaveLoginResolve(new Data.Setting.LoginResolve { NAME = "Home", DATA = "{}" });
 		Start();
+		// the edit button where it is put, its icon a step in front of it
+		Assert.Equal(2e-2f, Login("Home").editItem.item.transform.localPosition.z, 5);
+		Assert.Equal(-1e-2f, GameObject.Find("_editIcon").transform.localPosition.z, 5);
 		Edit("Home");
 		Type("_txtNameValue", "Home".Length, "Office");
 		Type("_txtUserValue", USER.Length, "guest");

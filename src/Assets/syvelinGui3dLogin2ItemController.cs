@@ -173,7 +173,7 @@ public class syvelinGui3dLogin2ItemController : syvelinIGui3dBaseController, syv
 		_editIcon = syvelinGui3dSystem.Create3dButton().syvelinController;
 		_editIcon.item.gameObject.name = "_editIcon";
 		_editIcon.item.gameObject.transform.parent = _editItem.item.transform;
-		_editItem.item.gameObject.transform.Translate(0, 0, 1e-2f);
+		_editIcon.item.gameObject.transform.Translate(0, 0, 1e-2f);
 		_editIcon.item.isInteractive = false;
 		_editIcon.texture = syvelinGui3dSystem.generalIcons.texture;
 		_editIcon.textureSelected = syvelinGui3dSystem.generalIconsSelected.texture;

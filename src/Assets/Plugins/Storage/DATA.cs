@@ -14,9 +14,10 @@ namespace syvelin.Storage
             public static string LoadProject(string pathDb)
             {
                 string rtnString = string.Empty;
+                SqliteConnection conn = null;
                 try
                 {
-                    SqliteConnection conn = new SqliteConnection("Data Source=" + pathDb);
+                    conn = new SqliteConnection("Data Source=" + pathDb);
                     conn.Open();
                     SqliteCommand cmd = conn.CreateCommand();
                     cmd.CommandText = "SELECT INFO FROM eve_project WHERE type='objects'";
@@ -39,11 +40,19 @@ namespace syvelin.Storage
                 {
                     Console.WriteLine(e);
                 }
+                finally
+                {
+                    if (conn != null)
+                    {
+                        conn.Close();
+                    }
+                }
                 return rtnString;
             }
             public static byte[] LoadImage(string pathDb, string strInfo, bool bUseLike = true)
             {
                 byte[] rtnData = null;
+                SqliteConnection conn = null;
                 try
                 {
                     string sql = string.Empty;
@@ -56,7 +65,7 @@ namespace syvelin.Storage
                         sql = "SELECT DATA FROM eve_project WHERE info='" + strInfo.Replace("'", "''") + "' AND data <> '' AND type='image'";
                     }
 
-                    SqliteConnection conn = new SqliteConnection("Data Source=" + pathDb);
+                    conn = new SqliteConnection("Data Source=" + pathDb);
                     conn.Open();
                     SqliteCommand cmd = conn.CreateCommand();
                     cmd.CommandText = sql;
@@ -75,6 +84,13 @@ namespace syvelin.Storage
                 catch(Exception e)
                 {
                     Console.WriteLine(e);
+                }
+                finally
+                {
+                    if (conn != null)
+                    {
+                        conn.Close();
+                    }
                 }
                 return rtnData;
             }
@@ -95,10 +111,11 @@ namespace syvelin.Storage
 
             public static void Create()
             {
+                SqliteConnection conn = null;
                 try
                 {
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    SqliteConnection conn = new SqliteConnection(connectionString);
+                    conn = new SqliteConnection(connectionString);
                     conn.Open();
                     SqliteCommand cmd = conn.CreateCommand();
                     cmd.CommandText = LocalDbMb5.SQL_CREATE;
@@ -127,14 +144,22 @@ namespace syvelin.Storage
                 {
                     Console.WriteLine(e);
                 }
+                finally
+                {
+                    if (conn != null)
+                    {
+                        conn.Close();
+                    }
+                }
             }
 
             public static void SaveLogin(Login login, bool bOnlyOneFavorite = true)
             {
+                SqliteConnection conn = null;
                 try
                 {
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    SqliteConnection conn = new SqliteConnection(connectionString);
+                    conn = new SqliteConnection(connectionString);
                     conn.Open();
 
                     SqliteCommand cmd = null;
@@ -166,13 +191,21 @@ namespace syvelin.Storage
                 {
                     Console.WriteLine(e);
                 }
+                finally
+                {
+                    if (conn != null)
+                    {
+                        conn.Close();
+                    }
+                }
             }
             public static void SaveLoginResources(LoginResources oResources)
             {
+                SqliteConnection conn = null;
                 try
                 {
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    SqliteConnection conn = new SqliteConnection(connectionString);
+                    conn = new SqliteConnection(connectionString);
                     conn.Open();
                     
                     SqliteCommand cmd = null;
@@ -201,13 +234,21 @@ namespace syvelin.Storage
                 {
                     Console.WriteLine(e);
                 }
+                finally
+                {
+                    if (conn != null)
+                    {
+                        conn.Close();
+                    }
+                }
             }
             public static void SaveLoginResolve(LoginResolve oResolve)
             {
+                SqliteConnection conn = null;
                 try
                 {
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    SqliteConnection conn = new SqliteConnection(connectionString);
+                    conn = new SqliteConnection(connectionString);
                     conn.Open();
 
                     SqliteCommand cmd = null;
@@ -226,14 +267,22 @@ namespace syvelin.Storage
                 {
                     Console.WriteLine(e);
                 }
+                finally
+                {
+                    if (conn != null)
+                    {
+                        conn.Close();
+                    }
+                }
             }
             
             public static void DeleteLogin(string name)
             {
+                SqliteConnection conn = null;
                 try
                 {
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    SqliteConnection conn = new SqliteConnection(connectionString);
+                    conn = new SqliteConnection(connectionString);
                     conn.Open();
 
                     SqliteCommand cmd = null;
@@ -251,13 +300,21 @@ namespace syvelin.Storage
                 {
                     Console.WriteLine(e);
                 }
+                finally
+                {
+                    if (conn != null)
+                    {
+                        conn.Close();
+                    }
+                }
             }
             public static void DeleteLoginResources(string name)
             {
+                SqliteConnection conn = null;
                 try
                 {
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    SqliteConnection conn = new SqliteConnection(connectionString);
+                    conn = new SqliteConnection(connectionString);
                     conn.Open();
 
                     SqliteCommand cmd = null;
@@ -275,13 +332,21 @@ namespace syvelin.Storage
                 {
                     Console.WriteLine(e);
                 }
+                finally
+                {
+                    if (conn != null)
+                    {
+                        conn.Close();
+                    }
+                }
             }
             public static void DeleteLoginResolve(string name)
             {
+                SqliteConnection conn = null;
                 try
                 {
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    SqliteConnection conn = new SqliteConnection(connectionString);
+                    conn = new SqliteConnection(connectionString);
                     conn.Open();
 
                     SqliteCommand cmd = null;
@@ -299,14 +364,22 @@ namespace syvelin.Storage
                 {
                     Console.WriteLine(e);
                 }
+                finally
+                {
+                    if (conn != null)
+                    {
+                        conn.Close();
+                    }
+                }
             }
 
             public static void SetFavoriteLogin(string name, bool bFavorite = true)
             {
+                SqliteConnection conn = null;
                 try
                 {
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    SqliteConnection conn = new SqliteConnection(connectionString);
+                    conn = new SqliteConnection(connectionString);
                     conn.Open();
 
                     SqliteCommand cmd = null;
@@ -324,17 +397,25 @@ namespace syvelin.Storage
                 {
                     Console.WriteLine(e);
                 }
+                finally
+                {
+                    if (conn != null)
+                    {
+                        conn.Close();
+                    }
+                }
             }
 
             public static Login LoadLogin(string name)
             {
                 Login rtnLogin = null;
+                SqliteConnection conn = null;
                 try
                 {
                     bool isAlive = false;
 
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    SqliteConnection conn = new SqliteConnection(connectionString);
+                    conn = new SqliteConnection(connectionString);
                     conn.Open();
                     SqliteCommand cmd = conn.CreateCommand();
                     cmd.CommandText = "SELECT HOST,USER,PASSWORD,FAVORITE FROM LOGIN WHERE NAME=@NAME";
@@ -382,18 +463,26 @@ namespace syvelin.Storage
                 {
                     Console.WriteLine(e);
                 }
+                finally
+                {
+                    if (conn != null)
+                    {
+                        conn.Close();
+                    }
+                }
                 return rtnLogin;
             }
             
             public static List<LoginResources> LoadAllLoginsResources()
             {
                 List<LoginResources> oRtnLoginResrouces = new List<LoginResources>();
+                SqliteConnection conn = null;
                 try
                 {
                     bool isAlive = false;
 
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    SqliteConnection conn = new SqliteConnection(connectionString);
+                    conn = new SqliteConnection(connectionString);
                     conn.Open();
                     SqliteCommand cmd = conn.CreateCommand();
                     cmd.CommandText = "SELECT * FROM LOGINRESOURCES";
@@ -447,17 +536,25 @@ namespace syvelin.Storage
                 {
                     Console.WriteLine(e);
                 }
+                finally
+                {
+                    if (conn != null)
+                    {
+                        conn.Close();
+                    }
+                }
                 return oRtnLoginResrouces;
             }
             public static List<Login> LoadAllLogins()
             {
                 List<Login> rtnLogins = new List<Login>();
+                SqliteConnection conn = null;
                 try
                 {
                     bool isAlive = false;
 
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    SqliteConnection conn = new SqliteConnection(connectionString);
+                    conn = new SqliteConnection(connectionString);
                     conn.Open();
                     SqliteCommand cmd = conn.CreateCommand();
                     cmd.CommandText = "SELECT * FROM LOGIN ORDER BY FAVORITE DESC";
@@ -508,17 +605,25 @@ namespace syvelin.Storage
                 {
                     Console.WriteLine(e);
                 }
+                finally
+                {
+                    if (conn != null)
+                    {
+                        conn.Close();
+                    }
+                }
                 return rtnLogins;
             }
             public static LoginResolve LoadLoginResolve(string name)
             {
                 LoginResolve rtnLoginResolve = null;
+                SqliteConnection conn = null;
                 try
                 {
                     bool isAlive = false;
 
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    SqliteConnection conn = new SqliteConnection(connectionString);
+                    conn = new SqliteConnection(connectionString);
                     conn.Open();
                     SqliteCommand cmd = conn.CreateCommand();
                     cmd.CommandText = "SELECT DATA FROM LOGINRESOLVE WHERE NAME=@NAME";
@@ -554,15 +659,23 @@ namespace syvelin.Storage
                 {
                     Console.WriteLine(e);
                 }
+                finally
+                {
+                    if (conn != null)
+                    {
+                        conn.Close();
+                    }
+                }
                 return rtnLoginResolve;
             }
 
             public static void SaveLocalDbMd5(LocalDbMb5 localDbMd5)
             {
+                SqliteConnection conn = null;
                 try
                 {
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    SqliteConnection conn = new SqliteConnection(connectionString);
+                    conn = new SqliteConnection(connectionString);
                     conn.Open();
 
                     SqliteCommand cmd = null;
@@ -581,16 +694,24 @@ namespace syvelin.Storage
                 {
                     Console.WriteLine(e);
                 }
+                finally
+                {
+                    if (conn != null)
+                    {
+                        conn.Close();
+                    }
+                }
             }
             public static LocalDbMb5 LoadLocalDbMd5(string strSerialServer)
             {
                 LocalDbMb5 rtnLocalDbMd5 = null;
+                SqliteConnection conn = null;
                 try
                 {
                     bool isAlive = false;
 
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    SqliteConnection conn = new SqliteConnection(connectionString);
+                    conn = new SqliteConnection(connectionString);
                     conn.Open();
                     SqliteCommand cmd = conn.CreateCommand();
                     cmd.CommandText = "SELECT MD5 FROM LOCALDBMD5 WHERE SERVER=@SERVER";
@@ -620,14 +741,22 @@ namespace syvelin.Storage
                 {
                     Console.WriteLine(e);
                 }
+                finally
+                {
+                    if (conn != null)
+                    {
+                        conn.Close();
+                    }
+                }
                 return rtnLocalDbMd5;
             }
             public static void DeleteLocalDbMd5(string strSerialServer)
             {
+                SqliteConnection conn = null;
                 try
                 {
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    SqliteConnection conn = new SqliteConnection(connectionString);
+                    conn = new SqliteConnection(connectionString);
                     conn.Open();
 
                     SqliteCommand cmd = null;
@@ -644,6 +773,13 @@ namespace syvelin.Storage
                 catch (Exception e)
                 {
                     Console.WriteLine(e);
+                }
+                finally
+                {
+                    if (conn != null)
+                    {
+                        conn.Close();
+                    }
                 }
             }
 

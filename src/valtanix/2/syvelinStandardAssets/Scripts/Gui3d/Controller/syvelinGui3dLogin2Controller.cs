@@ -14,6 +14,7 @@ public class syvelinGui3dLogin2Controller : syvelinIGui3dBaseController,syvelinI
 	private syvelinIGui3dLogin2ItemController _currentLogin;
 	private syvelinIGui3dLogin2ItemController _previousLogin;
 	private syvelinIGui3dLogin2ItemController _autoConncetLogin;
+	private syvelinIGui3dLogin2ItemController _newLogin;
 	private syvelinGui3dBar _titleBar;
 	private ELogin2TitelBarMode _eTitleBarMode;
 	private syvelinLogin2OnCallback _onAddCallback;
@@ -288,22 +289,20 @@ public class syvelinGui3dLogin2Controller : syvelinIGui3dBaseController,syvelinI
 		syvelinLogin2ItemProperties oldProperties = new syvelinLogin2ItemProperties(item.properties);
 		_loginItemView.syvelinController.Hide ();
 		SetTitleBarMode(ELogin2TitelBarMode.Normal);
-		if(string.IsNullOrEmpty(oldProperties.name))
+		syvelinLogin2ItemProperties currentProperties = item.properties;
+		if(string.IsNullOrEmpty(currentProperties.name))
+			currentProperties.name = oldProperties.name;
+		currentProperties.name = ensure_no_duplicate_name(item,currentProperties.name);
+		item.properties = currentProperties;
+		
+		if(item == _newLogin)
 		{
+			_newLogin = null;
 			if(_onAddCallback!=null)
                 _onAddCallback(this,item);
 		}
 		else
 		{
-		    syvelinLogin2ItemProperties currentProperties = item.properties;
-			if(string.IsNullOrEmpty(currentProperties.name))
-				currentProperties.name = oldProperties.name;
-			
-			
-			currentProperties.name = ensure_no_duplicate_name(item,currentProperties.name);
-			
-			item.properties = currentProperties;
-			
 			if(_onChangedCallback!=null)
                 _onChangedCallback(this,item,oldProperties);
 		}
@@ -317,6 +316,7 @@ public class syvelinGui3dLogin2Controller : syvelinIGui3dBaseController,syvelinI
 			itemProperties.texture = syvelinGui3dSystem.defaultBackgroundTexture;
 			
 			syvelinIGui3dLogin2ItemController _login = AddLogin(itemProperties);
+			_newLogin = _login;
 			_loginItemView.syvelinController.Show (_login);
 			break;
 		case ELogin2TitelBarMode.Edit:

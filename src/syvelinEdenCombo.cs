@@ -89,7 +89,7 @@ public class syvelinEdenCombo : MonoBehaviour
     void syvelin_OnLostFocus()
     {
         _controller.item.gameObject.SetActive(false);
-        _btn.item.mesh.isTrasparent = false;
+        _btn.item.mesh.isTrasparent = _componentGui.viewMode == syvelinEEdenConponentGuiViewMode.Hidden;
     }
     void syvelin_OnClicked(syvelinSelectionManager.SelectionData oData)
     {
@@ -189,6 +189,9 @@ public class syvelinEdenCombo : MonoBehaviour
 
     void refresh_gui()
     {
+        Color text_color = _btn.text.color;
+        text_color.a = 1f;
+        _btn.text.color = text_color;
         int id = (int)_value;
 
         syvelinGui3dMeshGraphicState oState = _btn.item.mesh.GetGraphicState(id);

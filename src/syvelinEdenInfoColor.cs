@@ -81,6 +81,9 @@ public class syvelinEdenInfoColor : MonoBehaviour
     }
     void refresh_gui()
     {
+        Color text_color = _btn.text.color;
+        text_color.a = 1f;
+        _btn.text.color = text_color;
         int id = (int)_value;
 
         syvelinGui3dMeshGraphicState oState = _btn.item.mesh.GetGraphicState(id);

@@ -161,6 +161,9 @@ public class syvelinEdenSwitch : MonoBehaviour
     }
     void refresh_gui()
     {
+        Color textColor = _btn.text.color;
+        textColor.a = 1f;
+        _btn.text.color = textColor;
         syvelinGui3dMeshGraphicState oState = _btn.item.mesh.GetGraphicState(_value);
         if (oState != null)
         {

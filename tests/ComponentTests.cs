@@ -83,6 +83,7 @@ public class ComponentTests
 			Run("tap C102", "type 1234", "key return");
 			Assert.Equal("UChar 0", fx.Get(102));
 			Assert.Equal(0, State(102));
+			Assert.Equal(1f, Btn(102).text.color.a);	// no longer dimmed once the gateway answered
 		}
 	}
 
@@ -95,8 +96,11 @@ public class ComponentTests
 			Assert.Equal(1, State(103));
 			fx.Set(103, (byte)0);
 			List<string> frames = Frames(103);
+			syvelinIGui3dMesh box = Part<syvelinGui3dButtonsBox>(103).syvelinController.item.mesh;
+			float mask = box.maskColorWeight;
 			Run("tap C103");
 			Assert.Equal(new[] { "Physical 1", "Physical 0" }, frames);
+			Assert.Equal(mask, box.maskColorWeight);	// the box stays hidden: nothing blurred around it
 			Assert.Equal("UChar 0", fx.Get(103));
 		}
 	}
@@ -106,6 +110,7 @@ public class ComponentTests
 	{
 		using (PlantFixture fx = Plant(C(104, "shutter"), C(106, "combo")))
 		{
+			Go(106).GetComponent<syvelinEdenCombo>().syvelinIEdenConponentGui.viewMode = syvelinEEdenConponentGuiViewMode.Hidden;
 			foreach (uint id in new uint[] { 104, 106 })
 			{
 				fx.Set(id, (byte)1);
@@ -116,6 +121,7 @@ public class ComponentTests
 				Run("tap _button2", "tap 1000 20");
 				Assert.Equal("UChar 2", fx.Get(id));
 				Assert.Equal(2, State(id));
+				Assert.Equal(id == 106, Btn(id).item.mesh.isTrasparent);	// hidden stays hidden when the box closes
 			}
 		}
 	}
@@ -163,6 +169,7 @@ public class ComponentTests
 			Assert.Equal("21 °C", Part<syvelinGui3dTuner>(111).syvelinController.tuner.text.text);
 			Run("tap C110", "tap _add");
 			Assert.Equal("Float 20.5", fx.Get(110));
+			Assert.Equal(1f, Btn(110).text.color.a);	// no longer dimmed once the gateway answered
 			Run("tap 1000 20", "tap C111", "tap _add");
 			Assert.Equal("Float 21.5", fx.Get(111));
 		}
@@ -232,6 +239,9 @@ public class ComponentTests
 			Assert.Equal(1, State(115));
 			Assert.Equal("UChar 0", fx.Get(116));
 			Assert.Equal(0, State(116));
+			Go(116).GetComponent<syvelinEdenVRScenario>().syvelinIEdenConponentGui.viewMode = syvelinEEdenConponentGuiViewMode.Modal;
+			Run("tap C116", "tap _button0");
+			Assert.Equal("UChar 0", fx.Get(116));	// the box's button of the current state keeps it
 		}
 	}
 

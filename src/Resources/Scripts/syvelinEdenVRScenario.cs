@@ -102,14 +102,7 @@ public class syvelinEdenVRScenario : MonoBehaviour {
 	
 	private void syvelin_OnBox_Select( syvelinIGui3dButtonController oBtn, int id )
 	{
-		if( _value == 0 )
-		{
-			set_value((byte)1);
-		}
-		else
-		{
-			set_value((byte)0);
-		}
+		set_value((byte)id);
 		StopAllCoroutines();
 		StartCoroutine("co_fade_out", oBtn );
 	}
@@ -143,10 +136,9 @@ public class syvelinEdenVRScenario : MonoBehaviour {
 				_btnBox.item.transform.position = new Vector3( center.x - _btnBox.item.size.x * 0.5f,  center.y + _btnBox.item.size.y * 0.5f, 0 );
 				_btnBox.item.AlignToScreen(syvelinAlignUtility.EMode.Center);
 				syvelinGui3dSystem.ShowModalRegionUnder( _btnBox.item, true, false, syvelin_OnLostFocus );
+				syvelinGui3dSystem.SetBlurredBackground( _btnBox.item );
 				break;
 		}
-		
-		syvelinGui3dSystem.SetBlurredBackground( _btnBox.item );
 	}
 	
 	private void syvelin_OnLostFocus()
@@ -221,6 +213,7 @@ public class syvelinEdenVRScenario : MonoBehaviour {
 					StopAllCoroutines();
 					break;
 				case 1 :// ON
+					StopCoroutine( "co_pulse_alpha" );
 					StartCoroutine( "co_pulse_alpha", 2 );
 					break;
 				case 2 :

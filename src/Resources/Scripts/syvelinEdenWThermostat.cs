@@ -210,7 +210,7 @@ public class syvelinEdenWThermostat : MonoBehaviour {
 	{
 		_btn.text.anchor = TextAnchor.UpperCenter;
 		string temperature = iFrame.GetAsString();
-		_btn.text.text = (temperature.Length > 2 ? temperature.Substring(0,2) : temperature) + "°";
+		_btn.text.text = temperature.Split('.', ',')[0] + "°";
 		_btn.text.offset = new Vector3( 0.0f, -0.035f, 0.0f );
 		_btn.text.Update();
 	}
@@ -320,7 +320,7 @@ public class syvelinEdenWThermostat : MonoBehaviour {
 	
 	private void refresh_status()
 	{
-		if( get_waiting_response() == null )
+		if( get_waiting_response() != null )
 		{
 			waiting_state();
 		}

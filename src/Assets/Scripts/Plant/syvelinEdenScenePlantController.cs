@@ -276,10 +276,12 @@ public class syvelinEdenScenePlantController : syvelinIEdenScenePlantController
                 m_oIBeaconReceiver.onRangeChangedCallback = null;
                 m_oIBeaconReceiver.Stop();
                 syvelinFactory.DestroyIBeaconReceiver();
+                m_oIBeaconReceiver = null;
             }
             m_edenParameters.Clear();
             m_edenSids.Clear();
             m_uiNavigatorEdenSids.Clear();
+            m_onNavigatorChangeCallback -= new PtrOnNavigatorChangeCallback(on_navigator_change);
             m_navigatorRanges = String.Empty;
             
             scene_destroy();
@@ -420,8 +422,8 @@ public class syvelinEdenScenePlantController : syvelinIEdenScenePlantController
             if(y < 0)
                 y = 0;
             
-            if(y >= m_mainDock.syvelinIGui3dListController.children.Count - 1)
-                y = m_mainDock.syvelinIGui3dListController.children.Count - 2;
+            if(y >= m_mapTabs.Count)
+                y = m_mapTabs.Count - 1;
             
             m_mainDock.syvelinIGui3dListController.SelectItemByIndex(y);
             syvelinIGui3dItem oSelected = m_mainDock.syvelinIGui3dListController.selectedItem;

@@ -204,7 +204,7 @@ public class syvelinEdenLock : MonoBehaviour {
     }
 
     private void syvelin_OnLostFocus () {
-        _btn.item.mesh.isTrasparent = false;
+        _btn.item.mesh.isTrasparent = _componentGui.viewMode == syvelinEEdenConponentGuiViewMode.Hidden;
         _textBox.item.gameObject.SetActive(false);
         _btnBox.item.gameObject.SetActive(false);
     }
@@ -240,6 +240,9 @@ public class syvelinEdenLock : MonoBehaviour {
     }
     
     private void refresh_gui () {
+        Color textColor = _btn.text.color;
+        textColor.a = 1f;
+        _btn.text.color = textColor;
         int state = _value;
         syvelinGui3dMeshGraphicState btnGraphicState = _btn.item.mesh.GetGraphicState(state);
         if (btnGraphicState != null) {

@@ -140,10 +140,9 @@ public class syvelinEdenPulse : MonoBehaviour {
                 _btnBox.item.transform.position = new Vector3(bounds.x - _btnBox.item.size.x * 0.5f, bounds.y + _btnBox.item.size.y * 0.5f, 0f);
                 _btnBox.item.AlignToScreen(syvelinAlignUtility.EMode.Center);
                 syvelinGui3dSystem.ShowModalRegionUnder(_btnBox.item, true, false, syvelin_OnLostFocus);
+                syvelinGui3dSystem.SetBlurredBackground(_btnBox.item);
                 break;
         }
-
-        syvelinGui3dSystem.SetBlurredBackground(_btnBox.item);
     }
 
     private void syvelin_OnLostFocus () {
@@ -183,6 +182,9 @@ public class syvelinEdenPulse : MonoBehaviour {
     }
     
     private void refresh_gui () {
+        Color textColor = _btn.text.color;
+        textColor.a = 1f;
+        _btn.text.color = textColor;
         int state = _value;
         syvelinGui3dMeshGraphicState btnGraphicState = _btn.item.mesh.GetGraphicState(state);
         if (btnGraphicState != null) {

@@ -248,6 +248,9 @@ public class syvelinEdenThermoWeek : MonoBehaviour
 	//------------------------------------------------//
 	private void refresh_gui()
 	{
+		Color cT = _btn.text.color;
+		cT.a = 1.0f;
+		_btn.text.color = cT;
 		int iState = _tunerWeek.manual ? (0) : (1);
 		syvelinGui3dMeshGraphicState gState = _btn.item.mesh.GetGraphicState(iState);
 		if (gState != null)

@@ -145,7 +145,7 @@ public class syvelinEdenTuner : MonoBehaviour
 	//-----------------------------------------------//
 	private void syvelin_OnLostFocus()
 	{
-		_btn.item.mesh.isTrasparent = false;
+		_btn.item.mesh.isTrasparent = _componentGui.viewMode == syvelinEEdenConponentGuiViewMode.Hidden;
 		_tuner.item.isActive = false;
 	}
 
@@ -196,6 +196,9 @@ public class syvelinEdenTuner : MonoBehaviour
 	//-----------------------------//
 	private void refresh_gui()
 	{
+		Color cT = _btn.text.color;
+		cT.a = 1.0f;
+		_btn.text.color = cT;
 		int iState = (0);
 		syvelinGui3dMeshGraphicState gState = _btn.item.mesh.GetGraphicState(iState);
 		if (gState != null)

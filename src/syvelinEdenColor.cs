@@ -197,6 +197,9 @@ public class syvelinEdenColor : MonoBehaviour
     }
     void refresh_gui()
     {
+        Color text_color = _btn.text.color;
+        text_color.a = 1f;
+        _btn.text.color = text_color;
         uint stateAlfa = ((_value & 0x00FFFFFF) > 0) ? (uint)1 : (uint)0;
         int id = (int)stateAlfa;
 

@@ -172,6 +172,7 @@ public class ComponentTests
 			Assert.Equal(1f, Btn(110).text.color.a);	// no longer dimmed once the gateway answered
 			Run("tap 1000 20", "tap C111", "tap _add");
 			Assert.Equal("Float 21.5", fx.Get(111));
+			Assert.Equal(1f, Btn(111).text.color.a);
 		}
 	}
 

@@ -90,6 +90,9 @@ public class syvelinEdenInfoTextColor : MonoBehaviour {
     }
     
     private void refresh_gui () {
+        Color textColor = _btn.text.color;
+        textColor.a = 1f;
+        _btn.text.color = textColor;
         switch (_componentGui.viewMode) {
             default:
                 _btn.text.anchor = TextAnchor.LowerCenter;

@@ -176,6 +176,9 @@ public class syvelinEdenThermostat : MonoBehaviour
 	//-----------------------------//
 	private void refresh_gui()
 	{
+		Color cT = _btn.text.color;
+		cT.a = 1.0f;
+		_btn.text.color = cT;
 		int iState = (0);
 		syvelinGui3dMeshGraphicState gState = _btn.item.mesh.GetGraphicState(iState);
 		if (gState != null)

@@ -91,7 +91,7 @@ public static class syvelin3dMeshBuilder
 
 	// Bars one under the other (space before each, widths as parts of canvas.y), each a stack of its steps along x
 	// from the base (heights as parts of canvas.x)
-	public static Mesh ChartColumn2(int barsCount, float[] spaces, float[] widths, int[] steps, float[] stepsHeight, Color[] stepsColors, Vector3 canvas, Mesh mesh)
+	public static Mesh ChartColumn(int barsCount, float[] spaces, float[] widths, int[] steps, float[] stepsHeight, Color[] stepsColors, Vector3 canvas, Mesh mesh)
 	{
 		List<Vector3> v = new List<Vector3>();
 		List<Color> c = new List<Color>();

@@ -300,7 +300,7 @@ public class syvelinGui3dMeshChart : syvelinIGui3dMeshChart
 			switch (_eType)
 			{
 				case EChartType.Column:
-					_meshFilter.mesh = syvelin3dMeshBuilder.ChartColumn2(_barsCount, _barsSpacesBetweenBars, _barsWidth, _barsSteps, _barsStepsHeight, _barsStepsColors, _canvasSize, _meshFilter.mesh);
+					_meshFilter.mesh = syvelin3dMeshBuilder.ChartColumn(_barsCount, _barsSpacesBetweenBars, _barsWidth, _barsSteps, _barsStepsHeight, _barsStepsColors, _canvasSize, _meshFilter.mesh);
 					break;
 				case EChartType.AreaLine:
 					_meshFilter.mesh = syvelin3dMeshBuilder.ChartAreaLine(_areaLinePosition, _areaLineColor, _canvasSize, _meshFilter.mesh);

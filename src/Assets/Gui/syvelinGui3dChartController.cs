@@ -218,7 +218,7 @@ public class syvelinGui3dChartController : syvelinIGui3dBaseController, syvelinI
 			float min = oChartData.min;
 			float max = oChartData.max;
 			float delta = (max != min) ? max - min : 1.0f;
-			float shiff = oChartData.min / delta;
+			float shift = oChartData.min / delta;
 			switch( oChartData.eOrientation )
 			{
 			case EChartOrientation.Horizontal:
@@ -229,7 +229,7 @@ public class syvelinGui3dChartController : syvelinIGui3dBaseController, syvelinI
 					oChartData.mesh.Update();
 					
 					float x = 0.0f;
-					float y = Mathf.Lerp( -_baseItem.size.y, 0, Mathf.Abs( shiff ) );
+					float y = Mathf.Lerp( -_baseItem.size.y, 0, Mathf.Abs( shift ) );
 					oChartData.mesh.transform.localPosition = new Vector3( x, y, z );
 				}
 				break;
@@ -240,7 +240,7 @@ public class syvelinGui3dChartController : syvelinIGui3dBaseController, syvelinI
 					oChartData.mesh.Update();
 					
 					float x = 0.0f;
-					float y = Mathf.Lerp( 0, _baseItem.size.x, Mathf.Abs( shiff ) );
+					float y = Mathf.Lerp( 0, _baseItem.size.x, Mathf.Abs( shift ) );
 					oChartData.mesh.transform.localPosition = new Vector3( y, x, z );
 				}
 				break;

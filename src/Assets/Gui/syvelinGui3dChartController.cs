@@ -85,7 +85,7 @@ public class syvelinGui3dChartController : syvelinIGui3dBaseController, syvelinI
 		oChartTextData.text.anchor = eAnchor;
 		oChartTextData.text.text = strText;
 		oChartTextData.text.fontResolution *= 1.5f;
-		if( fontSize > 0 ) oChartTextData.text.fontSize *= (float)fontSize / 17.0f;
+		if( fontSize > 0 ) oChartTextData.text.fontSize *= fontSize / 17.0f;
 		oChartTextData.text.Update();
 		oChartTextData.text.containerSize = oChartTextData.text.textBounds.size;
 		oChartTextData.text.gameObject.layer = _baseItem.layer;

@@ -81,7 +81,7 @@ public class syvelinGui3dChart : MonoBehaviour {
 		syvelin.JSONNode json = syvelin.JSON.Parse( jso );
 		if (json != null) {
 			EChartType	chartType = EChartType.Column;
-			string		chartTypeStr = (string)json["type"];
+			string		chartTypeStr = json["type"];
 			if (chartTypeStr.Equals("column"))
 				chartType = EChartType.Column;
 			else if (chartTypeStr.Equals("arealine"))
@@ -89,7 +89,7 @@ public class syvelinGui3dChart : MonoBehaviour {
 
 			_controller.min = json["min"].AsFloat;
 			_controller.max = json["max"].AsFloat;
-			_controller.backgroundColor = syvelinMathUtility.ColorFromHex((string)json["rgba"]);
+			_controller.backgroundColor = syvelinMathUtility.ColorFromHex(json["rgba"]);
 			_controller.meshChart.eType = chartType;
 			
 			syvelin.JSONNode jsobjArray = json["bars"].AsArray;
@@ -102,7 +102,7 @@ public class syvelinGui3dChart : MonoBehaviour {
 				int length2 = jsTemp.Count;
 				_controller.meshChart.SetBarProperties(cnt,jsobjArray[cnt]["w"].AsFloat,jsobjArray[cnt]["s"].AsFloat, length2);
 				for (int cnt2 = 0; cnt2 < length2; cnt2++) {
-					_controller.meshChart.SetBarStepProperties(cnt,cnt2, jsTemp[cnt2].AsFloat, syvelinMathUtility.ColorFromHex((string)jsTempColors[cnt2]));
+					_controller.meshChart.SetBarStepProperties(cnt,cnt2, jsTemp[cnt2].AsFloat, syvelinMathUtility.ColorFromHex(jsTempColors[cnt2]));
 				}
 				
 			}
@@ -142,7 +142,7 @@ public class syvelinGui3dChart : MonoBehaviour {
 		Vector3[] step2 = new Vector3[count];
 		
 		for (int cnt = 0; cnt < count; cnt++) {
-			step2[cnt].x = (float)cnt;
+			step2[cnt].x = cnt;
 			step2[cnt].y = step[cnt+1];
 			step2[cnt].z = 0;
 		}
@@ -163,9 +163,9 @@ public class syvelinGui3dChart : MonoBehaviour {
 		
 		for (int cnt = 0; cnt < count; cnt++) {
 			if (cnt % 2 == 0) {
-				step2[cnt] = new Vector3( (float)cnt, 1, 0);
+				step2[cnt] = new Vector3( cnt, 1, 0);
 			} else {
-				step2[cnt] = new Vector3( (float)cnt, -1,0);
+				step2[cnt] = new Vector3( cnt, -1,0);
 			}
 		}
 		
@@ -185,7 +185,7 @@ public class syvelinGui3dChart : MonoBehaviour {
 		float[] limit2 = new float[bars];
 		float[] percent = new float[0];
 		Color[] colors = new Color[0];
-		float	uni = 1.0f/(((float)bars)*2.0f);
+		float	uni = 1.0f/(bars*2.0f);
 		int		offset = 0;
 		for (int cnt = 0; cnt < bars; cnt++) {
 			limit[cnt] = limit2[cnt] = uni;
@@ -195,7 +195,7 @@ public class syvelinGui3dChart : MonoBehaviour {
 			System.Array.Resize<Color>(ref colors, colors.Length + step_no[cnt]);
 
 			for (int cnt2 = 0; cnt2 < step_no[cnt]; cnt2++) {
-				percent[offset + cnt2] = (float)syvelinMathUtility.CreateRandomFloat(0.05f,0.4f);
+				percent[offset + cnt2] = syvelinMathUtility.CreateRandomFloat(0.05f,0.4f);
 				colors[offset + cnt2] = syvelinMathUtility.CreateRandomColor();
 				colors[offset + cnt2].a = 1;
 			}

@@ -237,7 +237,7 @@ public class syvelinGui3dMeshText : syvelinIGui3dMeshText
 		{
 			fs = 1;
 		}
-		float cs = _fontSize * 10.0f/(float)fs;
+		float cs = _fontSize * 10.0f/fs;
 		if (cs < 0.01F)
 		{
 			cs = 0.01F;

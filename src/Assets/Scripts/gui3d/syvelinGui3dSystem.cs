@@ -57,8 +57,8 @@ public class syvelinGui3dSystem
   private static     TextAnchor            _fontAnchor     = TextAnchor.MiddleLeft;
   private static     FontStyle             _fontStyle      = FontStyle.Normal;
   private static     FontStyle             _fontStylePlaceholder = FontStyle.Italic; 
-  private static     Color                 _fontColorStatic = (Color32)new Color32(150,150,150,255);
-  private static     Color                 _fontColorPlaceholder = (Color32)new Color32(150,150,150,255);
+  private static     Color                 _fontColorStatic = new Color32(150,150,150,255);
+  private static     Color                 _fontColorPlaceholder = new Color32(150,150,150,255);
   private static     float                 _fontSize       = 0.05f;
   private static     float                 _fontResolution = 0.5f;
   private static     char                  _fontPasswordChar = '●';      // default symbol used for renedering password chars
@@ -276,8 +276,8 @@ public class syvelinGui3dSystem
       break;
       case ESkin.Eve:
       {
-          Color azureBlue = (Color32)new Color32(55,60,250, 255);
-          azureBlue = (Color32)new Color32(43,179,255, 200);
+          Color azureBlue = new Color32(55,60,250, 255);
+          azureBlue = new Color32(43,179,255, 200);
 
           messageBoxAlign = syvelinAlignUtility.EMode.BottomCenter;
 

@@ -524,7 +524,7 @@ public class syvelinGui3dMeshBarGraph : syvelinIGui3dMeshBarGraph
                     for (int i = 0; i < vertexCount; i += 4)
                     {
                         float currX4 = intervalX4 * currBar;
-                        float currAngle0 = currBar * step + 3.1415927f + angle;
+                        float currAngle0 = currBar * step + Mathf.PI + angle;
                         
                         sinCos.x = Mathf.Sin(currAngle0);
                         sinCos.y = Mathf.Cos(currAngle0);

@@ -268,7 +268,7 @@ public class syvelinGui3dSystem
 
           _selectionColor    = new Color(1.0f, 0.6f, 0.0f, 0.6f);
           _fontColor         = new Color(0.0f, 0.0f, 0.0f, 1.0f);
-          _selectionFontColor = new Color(255.0f/255.0f, 255.0f/255.0f, 255.0f/255.0f, 255.0f/255.0f);
+          _selectionFontColor = Color.white;
 
           _blurMaskColor        = Color.white;
           _blurMaskColorWeight  = 0.0f;
@@ -295,7 +295,7 @@ public class syvelinGui3dSystem
 
           _backgroundColorWidget   = new Color(1.0f, 1.0f, 1.0f, 0.8f);
           _selectionColor    = azureBlue; 
-          _selectionFontColor = new Color(255.0f/255.0f, 255.0f/255.0f, 255.0f/255.0f, 255.0f/255.0f);
+          _selectionFontColor = Color.white;
 
           _blurMaskColor        = Color.black;
           _blurMaskColorWeight  = 0.8f;

@@ -411,8 +411,7 @@ public class syvelinGui3dChartController : syvelinIGui3dBaseController, syvelinI
 					case "lr" : eAnchor = TextAnchor.LowerRight; break;
 					}
 					
-					string str_text = text["name"];
-					AddText( str_text, position, color, rotation, eAnchor, eStyle, pt );
+					AddText( text["name"], position, color, rotation, eAnchor, eStyle, pt );
 				}
 			}
 			
@@ -440,7 +439,6 @@ public class syvelinGui3dChartController : syvelinIGui3dBaseController, syvelinI
 					if( type.Equals("mixedline") ) eType = EChartType.MixedLine;
 					
 					// chart properties
-					string str_name = chart["name"];
 					min = chart["min"].AsFloat;
 					max = chart["max"].AsFloat;
 					backgroundColor = syvelinMathUtility.ColorFromHex( chart["bg_rgba"] );

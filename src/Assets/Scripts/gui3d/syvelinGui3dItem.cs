@@ -202,8 +202,7 @@ public class syvelinGui3dItem : syvelinIGui3dItem {
 
 	public void AlignToScreen(syvelinAlignUtility.EMode eMode)
 	{
-		var result = syvelinAlignUtility.ObjectBoundsToScreen(eMode, syvelinGui3dSystem.mainCamera.syvelinCamera, _transform.position, bounds);
-		_transform.position = result;
+		_transform.position = syvelinAlignUtility.ObjectBoundsToScreen(eMode, syvelinGui3dSystem.mainCamera.syvelinCamera, _transform.position, bounds);
 	}
 	public void MoveInsideScreen()
 	{

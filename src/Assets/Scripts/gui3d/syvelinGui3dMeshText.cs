@@ -145,12 +145,10 @@ public class syvelinGui3dMeshText : syvelinIGui3dMeshText
 	//----------------------------------------------------------
 	public void ResetVisibleZone()
 	{
-		float	value = float.MinValue;
-		_visibleZone.y = value;
-		_visibleZone.x = value;
-		value = float.MaxValue;
-		_visibleZone.height = value;
-		_visibleZone.width = value;
+		_visibleZone.y = float.MinValue;
+		_visibleZone.x = float.MinValue;
+		_visibleZone.height = float.MaxValue;
+		_visibleZone.width = float.MaxValue;
 	}
 	//--------------------------------------------------------------------------
 	public void Update()

@@ -174,8 +174,7 @@ public class syvelinGui3dSystem
         _font              = Resources.Load<Font>( "syvelin/fonts/" + _fontName );
         _fontMaterial      = Resources.Load<Material>( "syvelin/materials/syvelin_cg_text" );
 
-        Material syvelinTempMaterial = Resources.Load<Material>( "syvelin/fonts/" + _fontName ); 
-        _fontMaterial.SetTexture( "_Texture0", syvelinTempMaterial.mainTexture );     
+        _fontMaterial.SetTexture( "_Texture0", Resources.Load<Material>( "syvelin/fonts/" + _fontName ).mainTexture );     
 
         _colorMapTexture   = Resources.Load<Texture2D>( "syvelin/textures/rgb" );
 

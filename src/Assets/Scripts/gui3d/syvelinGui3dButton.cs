@@ -11,7 +11,7 @@ public class syvelinGui3dButton : MonoBehaviour {
 	#endregion
 	
 	#region GETTER/SETTER
-	// gets the main controller (yes uppercase B)
+	// gets the main controller
 	public syvelinIGui3dButtonController syvelinController { get { return _controller; } }
 	#endregion
 	

@@ -166,9 +166,7 @@ public class syvelinEdenColor : MonoBehaviour
     {
         _interactTime = Time.realtimeSinceStartup;
         
-        uint value = iFrame.GetAsUInt();
-
-        _value = value;
+        _value = iFrame.GetAsUInt();
 
         Color color = syvelinMathUtility.ColorFromUint32(_value);
         color.a = 1;

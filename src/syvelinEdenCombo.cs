@@ -151,8 +151,7 @@ public class syvelinEdenCombo : MonoBehaviour
     //EDEN Events
     void syvelin_eden_OnData(syvelin.Eden.IFrame iFrame)
     {
-        byte value = iFrame.GetAsUChar();
-        _value = value;
+        _value = iFrame.GetAsUChar();
 
         _controller.onSelectCallback -= syvelin_onSelected;
         _controller.SelectButton(_value);

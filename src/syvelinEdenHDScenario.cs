@@ -139,8 +139,7 @@ public class syvelinEdenHDScenario : MonoBehaviour
     //EDEN Events
     void syvelin_eden_OnData(syvelin.Eden.IFrame iFrame)
     {
-        byte value = iFrame.GetAsUChar();
-        _value = value;
+        _value = iFrame.GetAsUChar();
 
         refresh_status();
     }

@@ -68,8 +68,7 @@ public class syvelinEdenInfoText : MonoBehaviour {
 
     private void syvelin_eden_OnData(IFrame iFrame)
     {
-        string sValue = iFrame.GetAsString();
-        _btn.text.text = sValue;
+        _btn.text.text = iFrame.GetAsString();
         
         refresh_status ();
     }

@@ -71,8 +71,7 @@ public class syvelinEdenInfoTextColor : MonoBehaviour {
 
     private void syvelin_eden_OnData(IFrame iFrame)
     {
-        byte value = iFrame.GetAsUChar ();
-        _value = value;
+        _value = iFrame.GetAsUChar ();
 
         refresh_status ();
     }

@@ -211,8 +211,7 @@ public class syvelinEdenLock : MonoBehaviour {
 
     private void syvelin_eden_OnData(IFrame iFrame)
     {
-        byte value = iFrame.GetAsUChar ();
-        _value = value;
+        _value = iFrame.GetAsUChar ();
 
         refresh_status ();
     }

@@ -151,8 +151,7 @@ public class syvelinEdenPulse : MonoBehaviour {
 
     private void syvelin_eden_OnData(IFrame iFrame)
     {
-        byte value = iFrame.GetAsUChar ();
-        _value = value;
+        _value = iFrame.GetAsUChar ();
 
         _btnBox.SelectButton(_value);
 

@@ -151,8 +151,7 @@ public class syvelinEdenVRScenario : MonoBehaviour {
 	*/
 	private void syvelin_eden_OnData( syvelin.Eden.IFrame iFrame )
 	{
-		byte value = iFrame.GetAsUChar();
-		_value = value;
+		_value = iFrame.GetAsUChar();
 		refresh_status();
 	}
 	

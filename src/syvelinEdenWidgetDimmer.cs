@@ -145,15 +145,13 @@ public class syvelinEdenWidgetDimmer : MonoBehaviour {
 	
 	private void syvelin_eden_switch_OnData( syvelin.Eden.IFrame iFrame )
 	{
-		byte value = iFrame.GetAsUChar();
-		_controller.selectedSwitch = value;
+		_controller.selectedSwitch = iFrame.GetAsUChar();
 		refresh_status();
 	}
 	
 	private void syvelin_eden_intensity_OnData( syvelin.Eden.IFrame iFrame )
 	{
-		float value = iFrame.GetAsFloat();
-		_controller.intensity.value = value;
+		_controller.intensity.value = iFrame.GetAsFloat();
 		refresh_status();
 	}
 	

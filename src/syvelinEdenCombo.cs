@@ -191,7 +191,7 @@ public class syvelinEdenCombo : MonoBehaviour
         Color text_color = _btn.text.color;
         text_color.a = 1f;
         _btn.text.color = text_color;
-        int id = (int)_value;
+        int id = _value;
 
         syvelinGui3dMeshGraphicState oState = _btn.item.mesh.GetGraphicState(id);
         if (oState != null)

@@ -159,7 +159,7 @@ public class syvelinEdenHDScenario : MonoBehaviour
     }
     void refresh_gui()
     {
-        int id = (int)_value;
+        int id = _value;
         
         syvelinGui3dMeshGraphicState oState = _btn.item.mesh.GetGraphicState(id);
         if (oState != null)

@@ -175,7 +175,7 @@ public class syvelinEdenThermoWeek : MonoBehaviour
 			break;
 		case syvelin.EValue.BinaryData:
 			{
-				int size = (int)iFrame.dataSize;
+				int size = iFrame.dataSize;
 				int index = iFrame.dataPtrIndex;
 				if (size < 1 || index < 0 || index >= iFrame.bufferPtr.Length)
 				{

@@ -176,7 +176,7 @@ public class syvelinEdenVRScenario : MonoBehaviour {
 	
 	private void refresh_gui()
 	{
-		int state = (int)_value;
+		int state = _value;
 		syvelinGui3dMeshGraphicState graphicState = _btn.item.mesh.GetGraphicState(state);
 		if( graphicState != null )
 		{

@@ -562,13 +562,11 @@ public class syvelinEdenScenePlantController : syvelinIEdenScenePlantController
         }
         if(!selected.mesh.isTrasparent)
         {            
-            Color rgba = selected.mesh.color;
         	oMeshBackground.color		= selected.mesh.color;
             oMeshBackground.texture     = null;
         }
         else
         {
-            Color rgba = syvelinGui3dSystem.cameraColor;
             oMeshBackground.color       = syvelinGui3dSystem.cameraColor;
 	        oMeshBackground.texture     = m_textureBackground;
         }
@@ -1119,7 +1117,7 @@ public class syvelinEdenScenePlantController : syvelinIEdenScenePlantController
             Color   rgbColor        = new Color32((byte)iconNode["color"]["R"].AsInt, 
                                                     (byte)iconNode["color"]["G"].AsInt, 
                                                     (byte)iconNode["color"]["B"].AsInt, 
-                                                    (byte)255);
+                                                    255);
             if(!o_isColored) rgbColor = Color.white;
             Texture2D oTexture      = null;
             
@@ -1468,13 +1466,13 @@ public class syvelinEdenScenePlantController : syvelinIEdenScenePlantController
                                                                 =  new Color32(Convert.ToByte(color0.Substring(0, 2), 16),
                                                                                    Convert.ToByte(color0.Substring(2, 2), 16),
                                                                                    Convert.ToByte(color0.Substring(4, 2), 16),
-                                                                                   (byte)255);
+                                                                                   255);
 
                 String  color1                                  = ((String)compNode["color-1"]).Replace("#",String.Empty);
                 oEdenController.syvelinColor1                       = new Color32(Convert.ToByte(color1.Substring(0, 2), 16),
                                                                                    Convert.ToByte(color1.Substring(2, 2), 16),
                                                                                    Convert.ToByte(color1.Substring(4, 2), 16),
-                                                                                   (byte)255);
+                                                                                   255);
 
                 int  index           = 0;
         		foreach(syvelin.JSONNode icon in aIconsComp)
@@ -1521,7 +1519,7 @@ public class syvelinEdenScenePlantController : syvelinIEdenScenePlantController
                     oButtonItem.syvelinController.text.color = new Color32(Convert.ToByte(colorText.Substring(0, 2), 16),
                                                                            Convert.ToByte(colorText.Substring(2, 2), 16),
                                                                            Convert.ToByte(colorText.Substring(4, 2), 16),
-                                                                           (byte)255);
+                                                                           255);
                     oButtonItem.syvelinController.text.Update();
                     oButtonItem.syvelinController.text.SaveCurrentGraphicStateAs(index);
 		    		index++;
@@ -2496,7 +2494,7 @@ public class syvelinEdenScenePlantController : syvelinIEdenScenePlantController
                 Color rgbColor              = new Color32((byte)jsonUINode["icon"]["color"]["R"].AsInt, 
                                                             (byte)jsonUINode["icon"]["color"]["G"].AsInt, 
                                                             (byte)jsonUINode["icon"]["color"]["B"].AsInt, 
-                                                            (byte)255);
+                                                            255);
                 if(!bEnableColors) rgbColor = Color.white;
                 
                 Vector2 v2Position          = new Vector2(jsonUINode["icon"]["position"]["x"].AsInt,
@@ -2564,7 +2562,6 @@ public class syvelinEdenScenePlantController : syvelinIEdenScenePlantController
             }
             yield return null;
             int tabCount = 0;
-            float buildPercentage = 0f;
             int t   = 0;
             while(t < aMaps.Count)
             {
@@ -2582,7 +2579,7 @@ public class syvelinEdenScenePlantController : syvelinIEdenScenePlantController
                     Color rgbMapColor       = new Color32((byte)jsonMapNode["color"]["R"].AsInt, 
                                                           (byte)jsonMapNode["color"]["G"].AsInt, 
                                                           (byte)jsonMapNode["color"]["B"].AsInt, 
-                                                          (byte)255);
+                                                          255);
                     
                     String strMapIconSource = (String)jsonMapNode["icon"]["srcId"];
                     float fMapIconScaleFactor
@@ -2592,7 +2589,7 @@ public class syvelinEdenScenePlantController : syvelinIEdenScenePlantController
                     Color rgbMapIconColor   = new Color32((byte)jsonMapNode["icon"]["color"]["R"].AsInt, 
                                                           (byte)jsonMapNode["icon"]["color"]["G"].AsInt, 
                                                           (byte)jsonMapNode["icon"]["color"]["B"].AsInt, 
-                                                          (byte)255);
+                                                          255);
                     if(!bMapIconEnableColors) rgbMapIconColor = Color.white;
                                                           
                     Vector2 v2MapIconPosition
@@ -2724,7 +2721,7 @@ public class syvelinEdenScenePlantController : syvelinIEdenScenePlantController
                         Color rgbCompColor              = new Color32((byte)jsonCompNode["icons"][0]["color"]["R"].AsInt, 
                                                                       (byte)jsonCompNode["icons"][0]["color"]["G"].AsInt, 
                                                                       (byte)jsonCompNode["icons"][0]["color"]["B"].AsInt, 
-                                                                      (byte)255);
+                                                                      255);
                         if(!bCompEnableColors) rgbCompColor = Color.white;
                                                                       
                         if(mapComponents.ContainsKey(strMapCompReference))
@@ -2773,7 +2770,7 @@ public class syvelinEdenScenePlantController : syvelinIEdenScenePlantController
                 Color rgbColor              = new Color32((byte)jsonLogout["color"]["R"].AsInt, 
                                                             (byte)jsonLogout["color"]["G"].AsInt, 
                                                             (byte)jsonLogout["color"]["B"].AsInt, 
-                                                            (byte)255);
+                                                            255);
                 if(!bEnableColors) rgbColor = Color.white;
                 
                 Vector2 v2Position          = new Vector2(jsonLogout["position"]["x"].AsInt,

@@ -139,8 +139,7 @@ public class syvelinEdenHDScenario : MonoBehaviour
     //EDEN Events
     void syvelin_eden_OnData(syvelin.Eden.IFrame iFrame)
     {
-        byte value = iFrame.GetAsUChar();
-        _value = value;
+        _value = iFrame.GetAsUChar();
 
         refresh_status();
     }
@@ -160,7 +159,7 @@ public class syvelinEdenHDScenario : MonoBehaviour
     }
     void refresh_gui()
     {
-        int id = (int)_value;
+        int id = _value;
         
         syvelinGui3dMeshGraphicState oState = _btn.item.mesh.GetGraphicState(id);
         if (oState != null)

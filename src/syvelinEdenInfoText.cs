@@ -1,24 +1,21 @@
 using UnityEngine;
 using syvelin.Eden;
 
-public class syvelinEdenInfoTextColor : MonoBehaviour {
-    #region Private Member Variables
+public class syvelinEdenInfoText : MonoBehaviour {
+	#region Private Member Variables
     syvelinIGui3dButtonController _background = null;
     syvelinIGui3dButtonController _btn = null;
-    
-    byte _value = 0;
-
     syvelinEdenParameterController _edenController = null;
     syvelinEdenConponentGui _componentGui = null;
-    #endregion
+	#endregion
 
-    #region Construction
-    public syvelinEdenInfoTextColor () {
+	#region Construction
+	public syvelinEdenInfoText () {
         _edenController = new syvelinEdenParameterController ();
         _componentGui = new syvelinEdenConponentGui ();
-    }
+	}
     #endregion
-    
+
     #region Public Properties
     public syvelinIEdenParameterController syvelinIEdenParameterController {
         get { return _edenController; }
@@ -27,14 +24,14 @@ public class syvelinEdenInfoTextColor : MonoBehaviour {
         get { return _componentGui; }
     }
     #endregion
-
+ 
     #region MonoBehaviour
     void Awake () {
         useGUILayout = false;
-        
+
         // eden stuff
         _edenController.onDataCallback += syvelin_eden_OnData;
-        
+    
         // get graphic interface controller
         _btn = GetComponent<syvelinGui3dButton> ().syvelinController;
         _btn.item.isInteractive = false;
@@ -47,23 +44,23 @@ public class syvelinEdenInfoTextColor : MonoBehaviour {
         _background.item.isInteractive = false;
         _background.item.mesh.color = syvelinGui3dSystem.defaultItemBackgroundColor;
         _background.item.mesh.texture = syvelinGui3dSystem.defaultItemBackgroundTexture;
-        
+
         _btn.item.onSizeChangedCallback += delegate(syvelinIGui3dItem oObj, Vector3 newSize, Vector3 previousSize) {
             _background.item.size = newSize;
         };
-        
+
         _background.item.isActive = false;
     }
-    
+	
     void Start () {
         refresh_gui ();
-    }
-    
+	}
+
     void Update () {
-    }
-    
+	}
+
     void OnEnable() {
-        refresh_status ();	
+		refresh_status ();	
 	}
 
     void OnDisable() {
@@ -71,9 +68,8 @@ public class syvelinEdenInfoTextColor : MonoBehaviour {
 
     private void syvelin_eden_OnData(IFrame iFrame)
     {
-        byte value = iFrame.GetAsUChar ();
-        _value = value;
-
+        _btn.text.text = iFrame.GetAsString();
+        
         refresh_status ();
     }
     #endregion
@@ -82,27 +78,40 @@ public class syvelinEdenInfoTextColor : MonoBehaviour {
     private void waiting_state () {
         Color meshColor = _btn.item.mesh.color;
         Color textColor = _btn.text.color;
+		
+		meshColor.a = textColor.a = 0.25f; 
 
-        meshColor.a = textColor.a = 0.25f; 
-        
         _btn.item.mesh.color = meshColor;
         _btn.text.color = textColor;
     }
-    
+
     private void refresh_gui () {
         Color textColor = _btn.text.color;
-        textColor.a = 1f;
-        _btn.text.color = textColor;
+		textColor.a = 1f;
+		_btn.text.color = textColor;
+
         switch (_componentGui.viewMode) {
+            case syvelinEEdenConponentGuiViewMode.TextOnly:
+                _btn.item.mesh.isEmpty = true;
+                _btn.item.isInteractive = false;
+		        _btn.item.mesh.Update ();
+                _btn.text.anchor = TextAnchor.UpperLeft;
+                _btn.text.offset = Vector3.zero;
+                _background.item.mesh.isTrasparent = true;
+                break;
             default:
+                _btn.item.mesh.isEmpty = false;
+                _btn.item.isInteractive = false;
+		        _btn.item.mesh.Update ();
                 _btn.text.anchor = TextAnchor.LowerCenter;
                 _btn.text.offset = new Vector3(0f, -_btn.text.textBounds.size.y, 0f);
+                _background.item.mesh.isTrasparent = false;
                 break;
         }
         _btn.text.Update ();
 
-        int state = _value;
-        syvelinGui3dMeshGraphicState btnGraphicState = _btn.item.mesh.GetGraphicState (state);
+        int state = 0;
+        syvelinGui3dMeshGraphicState btnGraphicState = _btn.item.mesh.GetGraphicState(state);
         if (btnGraphicState != null) {
             _btn.item.mesh.SetGraphicState (state);
 
@@ -117,13 +126,8 @@ public class syvelinEdenInfoTextColor : MonoBehaviour {
                 }
             }
         }
-		
-        syvelinGui3dMeshTextGraphicState textGraphicState = _btn.text.GetGraphicState(state);
-        if (textGraphicState != null) {
-            _btn.text.SetGraphicState (state);
-        }
-	}
-    
+    }
+
     private void refresh_status () {
         if (_edenController.waitingResponse) {
             waiting_state();

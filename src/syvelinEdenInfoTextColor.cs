@@ -1,21 +1,24 @@
 using UnityEngine;
 using syvelin.Eden;
 
-public class syvelinEdenInfoText : MonoBehaviour {
-	#region Private Member Variables
+public class syvelinEdenInfoTextColor : MonoBehaviour {
+    #region Private Member Variables
     syvelinIGui3dButtonController _background = null;
     syvelinIGui3dButtonController _btn = null;
+    
+    byte _value = 0;
+
     syvelinEdenParameterController _edenController = null;
     syvelinEdenConponentGui _componentGui = null;
-	#endregion
-
-	#region Construction
-	public syvelinEdenInfoText () {
-        _edenController = new syvelinEdenParameterController ();
-        _componentGui = new syvelinEdenConponentGui ();
-	}
     #endregion
 
+    #region Construction
+    public syvelinEdenInfoTextColor () {
+        _edenController = new syvelinEdenParameterController ();
+        _componentGui = new syvelinEdenConponentGui ();
+    }
+    #endregion
+    
     #region Public Properties
     public syvelinIEdenParameterController syvelinIEdenParameterController {
         get { return _edenController; }
@@ -24,14 +27,14 @@ public class syvelinEdenInfoText : MonoBehaviour {
         get { return _componentGui; }
     }
     #endregion
- 
+
     #region MonoBehaviour
     void Awake () {
         useGUILayout = false;
-
+        
         // eden stuff
         _edenController.onDataCallback += syvelin_eden_OnData;
-    
+        
         // get graphic interface controller
         _btn = GetComponent<syvelinGui3dButton> ().syvelinController;
         _btn.item.isInteractive = false;
@@ -44,23 +47,23 @@ public class syvelinEdenInfoText : MonoBehaviour {
         _background.item.isInteractive = false;
         _background.item.mesh.color = syvelinGui3dSystem.defaultItemBackgroundColor;
         _background.item.mesh.texture = syvelinGui3dSystem.defaultItemBackgroundTexture;
-
+        
         _btn.item.onSizeChangedCallback += delegate(syvelinIGui3dItem oObj, Vector3 newSize, Vector3 previousSize) {
             _background.item.size = newSize;
         };
-
+        
         _background.item.isActive = false;
     }
-	
+    
     void Start () {
         refresh_gui ();
-	}
-
+    }
+    
     void Update () {
-	}
-
+    }
+    
     void OnEnable() {
-		refresh_status ();	
+        refresh_status ();	
 	}
 
     void OnDisable() {
@@ -68,9 +71,8 @@ public class syvelinEdenInfoText : MonoBehaviour {
 
     private void syvelin_eden_OnData(IFrame iFrame)
     {
-        string sValue = iFrame.GetAsString();
-        _btn.text.text = sValue;
-        
+        _value = iFrame.GetAsUChar ();
+
         refresh_status ();
     }
     #endregion
@@ -79,40 +81,27 @@ public class syvelinEdenInfoText : MonoBehaviour {
     private void waiting_state () {
         Color meshColor = _btn.item.mesh.color;
         Color textColor = _btn.text.color;
-		
-		meshColor.a = textColor.a = 0.25f; 
 
+        meshColor.a = textColor.a = 0.25f; 
+        
         _btn.item.mesh.color = meshColor;
         _btn.text.color = textColor;
     }
-
+    
     private void refresh_gui () {
         Color textColor = _btn.text.color;
-		textColor.a = 1f;
-		_btn.text.color = textColor;
-
+        textColor.a = 1f;
+        _btn.text.color = textColor;
         switch (_componentGui.viewMode) {
-            case syvelinEEdenConponentGuiViewMode.TextOnly:
-                _btn.item.mesh.isEmpty = true;
-                _btn.item.isInteractive = false;
-		        _btn.item.mesh.Update ();
-                _btn.text.anchor = TextAnchor.UpperLeft;
-                _btn.text.offset = Vector3.zero;
-                _background.item.mesh.isTrasparent = true;
-                break;
             default:
-                _btn.item.mesh.isEmpty = false;
-                _btn.item.isInteractive = false;
-		        _btn.item.mesh.Update ();
                 _btn.text.anchor = TextAnchor.LowerCenter;
                 _btn.text.offset = new Vector3(0f, -_btn.text.textBounds.size.y, 0f);
-                _background.item.mesh.isTrasparent = false;
                 break;
         }
         _btn.text.Update ();
 
-        int state = 0;
-        syvelinGui3dMeshGraphicState btnGraphicState = _btn.item.mesh.GetGraphicState(state);
+        int state = _value;
+        syvelinGui3dMeshGraphicState btnGraphicState = _btn.item.mesh.GetGraphicState (state);
         if (btnGraphicState != null) {
             _btn.item.mesh.SetGraphicState (state);
 
@@ -127,8 +116,13 @@ public class syvelinEdenInfoText : MonoBehaviour {
                 }
             }
         }
-    }
-
+		
+        syvelinGui3dMeshTextGraphicState textGraphicState = _btn.text.GetGraphicState(state);
+        if (textGraphicState != null) {
+            _btn.text.SetGraphicState (state);
+        }
+	}
+    
     private void refresh_status () {
         if (_edenController.waitingResponse) {
             waiting_state();

@@ -151,8 +151,7 @@ public class syvelinEdenVRScenario : MonoBehaviour {
 	*/
 	private void syvelin_eden_OnData( syvelin.Eden.IFrame iFrame )
 	{
-		byte value = iFrame.GetAsUChar();
-		_value = value;
+		_value = iFrame.GetAsUChar();
 		refresh_status();
 	}
 	
@@ -177,7 +176,7 @@ public class syvelinEdenVRScenario : MonoBehaviour {
 	
 	private void refresh_gui()
 	{
-		int state = (int)_value;
+		int state = _value;
 		syvelinGui3dMeshGraphicState graphicState = _btn.item.mesh.GetGraphicState(state);
 		if( graphicState != null )
 		{

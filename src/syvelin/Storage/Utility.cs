@@ -4,7 +4,7 @@ using System.Text;
 namespace syvelin.Storage
 {
 	// Strings kept in the settings database are not stored in clear: CryptString gives the stored form,
-	// EncryptString gives back the clear string. The stored form of a string is always the same, so it
+	// DecryptString gives back the clear string. The stored form of a string is always the same, so it
 	// can be looked up in a WHERE clause.
 	public static class Utility
 	{
@@ -15,7 +15,7 @@ namespace syvelin.Storage
 			if (str == null) return string.Empty;
 			return Convert.ToBase64String(Mask(Encoding.UTF8.GetBytes(str)));
 		}
-		public static string EncryptString(string str)
+		public static string DecryptString(string str)
 		{
 			if (string.IsNullOrEmpty(str)) return string.Empty;
 			return Encoding.UTF8.GetString(Mask(Convert.FromBase64String(str)));

@@ -428,15 +428,15 @@ namespace syvelin.Storage
                         {
                             if (reader.GetName(i) == "HOST")
                             {
-                                rtnLogin.HOST = Utility.EncryptString((string)reader.GetValue(i));
+                                rtnLogin.HOST = Utility.DecryptString((string)reader.GetValue(i));
                             }
                             else if (reader.GetName(i) == "USER")
                             {
-                                rtnLogin.USER = Utility.EncryptString((string)reader.GetValue(i));
+                                rtnLogin.USER = Utility.DecryptString((string)reader.GetValue(i));
                             }
                             else if (reader.GetName(i) == "PASSWORD")
                             {
-                                rtnLogin.PASSWORD = Utility.EncryptString((string)reader.GetValue(i));
+                                rtnLogin.PASSWORD = Utility.DecryptString((string)reader.GetValue(i));
                             }
                             else if (reader.GetName(i) == "FAVORITE")
                             {
@@ -495,7 +495,7 @@ namespace syvelin.Storage
                         {
                             if (reader.GetName(i) == "NAME")
                             {
-                                oResources.NAME = Utility.EncryptString((string)reader.GetValue(i));
+                                oResources.NAME = Utility.DecryptString((string)reader.GetValue(i));
                             }
                             else if (reader.GetName(i) == "COLOR")
                             {
@@ -567,19 +567,19 @@ namespace syvelin.Storage
                         {
                             if (reader.GetName(i) == "NAME")
                             {
-                                login.NAME = Utility.EncryptString((string)reader.GetValue(i));
+                                login.NAME = Utility.DecryptString((string)reader.GetValue(i));
                             }
                             else if (reader.GetName(i) == "HOST")
                             {
-                                login.HOST = Utility.EncryptString((string)reader.GetValue(i));
+                                login.HOST = Utility.DecryptString((string)reader.GetValue(i));
                             }
                             else if (reader.GetName(i) == "USER")
                             {
-                                login.USER = Utility.EncryptString((string)reader.GetValue(i));
+                                login.USER = Utility.DecryptString((string)reader.GetValue(i));
                             }
                             else if (reader.GetName(i) == "PASSWORD")
                             {
-                                login.PASSWORD = Utility.EncryptString((string)reader.GetValue(i));
+                                login.PASSWORD = Utility.DecryptString((string)reader.GetValue(i));
                             }
                             else if (reader.GetName(i) == "FAVORITE")
                             {
@@ -636,7 +636,7 @@ namespace syvelin.Storage
                         {
                             if (reader.GetName(i) == "DATA")
                             {
-                                rtnLoginResolve.DATA = Utility.EncryptString((string)reader.GetValue(i));
+                                rtnLoginResolve.DATA = Utility.DecryptString((string)reader.GetValue(i));
                             }
                             isAlive = true;
                         }

@@ -70,7 +70,7 @@ public class syvelinGui3dLogin2ItemController : syvelinIGui3dBaseController, syv
 	#endregion
 	
 	//-----------------------------------------------------------------------------------------------------------------
-	#region syvelinAwake-syvelinDestroy
+	#region onAwake-onDestroy
 	//-----------------------------------------------------------------------------------------------------------------
 	public void onAwake(MonoBehaviour behaviour)
 	{

@@ -14,10 +14,9 @@ namespace syvelin.Storage
             public static string LoadProject(string pathDb)
             {
                 string rtnString = string.Empty;
-                SqliteConnection conn = null;
                 try
                 {
-                    conn = new SqliteConnection("Data Source=" + pathDb);
+                    using SqliteConnection conn = new SqliteConnection("Data Source=" + pathDb);
                     conn.Open();
                     SqliteCommand cmd = conn.CreateCommand();
                     cmd.CommandText = "SELECT INFO FROM eve_project WHERE type='objects'";
@@ -34,25 +33,16 @@ namespace syvelin.Storage
                     reader = null;
                     cmd.Connection = null;
                     conn.Close();
-                    conn = null;
                 }
                 catch (Exception e)
                 {
                     Console.WriteLine(e);
-                }
-                finally
-                {
-                    if (conn != null)
-                    {
-                        conn.Close();
-                    }
                 }
                 return rtnString;
             }
             public static byte[] LoadImage(string pathDb, string strInfo, bool bUseLike = true)
             {
                 byte[] rtnData = null;
-                SqliteConnection conn = null;
                 try
                 {
                     string sql = string.Empty;
@@ -65,7 +55,7 @@ namespace syvelin.Storage
                         sql = "SELECT DATA FROM eve_project WHERE info='" + strInfo.Replace("'", "''") + "' AND data <> '' AND type='image'";
                     }
 
-                    conn = new SqliteConnection("Data Source=" + pathDb);
+                    using SqliteConnection conn = new SqliteConnection("Data Source=" + pathDb);
                     conn.Open();
                     SqliteCommand cmd = conn.CreateCommand();
                     cmd.CommandText = sql;
@@ -79,18 +69,10 @@ namespace syvelin.Storage
                     reader = null;
                     cmd.Connection = null;
                     conn.Close();
-                    conn = null;
                 }
                 catch(Exception e)
                 {
                     Console.WriteLine(e);
-                }
-                finally
-                {
-                    if (conn != null)
-                    {
-                        conn.Close();
-                    }
                 }
                 return rtnData;
             }
@@ -111,11 +93,10 @@ namespace syvelin.Storage
 
             public static void Create()
             {
-                SqliteConnection conn = null;
                 try
                 {
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    conn = new SqliteConnection(connectionString);
+                    using SqliteConnection conn = new SqliteConnection(connectionString);
                     conn.Open();
                     SqliteCommand cmd = conn.CreateCommand();
                     cmd.CommandText = LocalDbMb5.SQL_CREATE;
@@ -138,28 +119,19 @@ namespace syvelin.Storage
                     cmd.Connection = null;
 
                     conn.Close();
-                    conn = null;
                 }
                 catch (Exception e)
                 {
                     Console.WriteLine(e);
                 }
-                finally
-                {
-                    if (conn != null)
-                    {
-                        conn.Close();
-                    }
-                }
             }
 
             public static void SaveLogin(Login login, bool bOnlyOneFavorite = true)
             {
-                SqliteConnection conn = null;
                 try
                 {
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    conn = new SqliteConnection(connectionString);
+                    using SqliteConnection conn = new SqliteConnection(connectionString);
                     conn.Open();
 
                     SqliteCommand cmd = null;
@@ -185,27 +157,18 @@ namespace syvelin.Storage
                     cmd.ExecuteNonQuery();
                     cmd.Connection = null;
                     conn.Close();
-                    conn = null;
                 }
                 catch (Exception e)
                 {
                     Console.WriteLine(e);
                 }
-                finally
-                {
-                    if (conn != null)
-                    {
-                        conn.Close();
-                    }
-                }
             }
             public static void SaveLoginResources(LoginResources oResources)
             {
-                SqliteConnection conn = null;
                 try
                 {
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    conn = new SqliteConnection(connectionString);
+                    using SqliteConnection conn = new SqliteConnection(connectionString);
                     conn.Open();
                     
                     SqliteCommand cmd = null;
@@ -228,27 +191,18 @@ namespace syvelin.Storage
                     cmd.ExecuteNonQuery();
                     cmd.Connection = null;
                     conn.Close();
-                    conn = null;
                 }
                 catch (Exception e)
                 {
                     Console.WriteLine(e);
                 }
-                finally
-                {
-                    if (conn != null)
-                    {
-                        conn.Close();
-                    }
-                }
             }
             public static void SaveLoginResolve(LoginResolve oResolve)
             {
-                SqliteConnection conn = null;
                 try
                 {
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    conn = new SqliteConnection(connectionString);
+                    using SqliteConnection conn = new SqliteConnection(connectionString);
                     conn.Open();
 
                     SqliteCommand cmd = null;
@@ -261,28 +215,19 @@ namespace syvelin.Storage
                     cmd.ExecuteNonQuery();
                     cmd.Connection = null;
                     conn.Close();
-                    conn = null;
                 }
                 catch (Exception e)
                 {
                     Console.WriteLine(e);
                 }
-                finally
-                {
-                    if (conn != null)
-                    {
-                        conn.Close();
-                    }
-                }
             }
             
             public static void DeleteLogin(string name)
             {
-                SqliteConnection conn = null;
                 try
                 {
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    conn = new SqliteConnection(connectionString);
+                    using SqliteConnection conn = new SqliteConnection(connectionString);
                     conn.Open();
 
                     SqliteCommand cmd = null;
@@ -294,27 +239,18 @@ namespace syvelin.Storage
                     cmd.ExecuteNonQuery();
                     cmd.Connection = null;
                     conn.Close();
-                    conn = null;
                 }
                 catch (Exception e)
                 {
                     Console.WriteLine(e);
                 }
-                finally
-                {
-                    if (conn != null)
-                    {
-                        conn.Close();
-                    }
-                }
             }
             public static void DeleteLoginResources(string name)
             {
-                SqliteConnection conn = null;
                 try
                 {
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    conn = new SqliteConnection(connectionString);
+                    using SqliteConnection conn = new SqliteConnection(connectionString);
                     conn.Open();
 
                     SqliteCommand cmd = null;
@@ -326,27 +262,18 @@ namespace syvelin.Storage
                     cmd.ExecuteNonQuery();
                     cmd.Connection = null;
                     conn.Close();
-                    conn = null;
                 }
                 catch (Exception e)
                 {
                     Console.WriteLine(e);
                 }
-                finally
-                {
-                    if (conn != null)
-                    {
-                        conn.Close();
-                    }
-                }
             }
             public static void DeleteLoginResolve(string name)
             {
-                SqliteConnection conn = null;
                 try
                 {
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    conn = new SqliteConnection(connectionString);
+                    using SqliteConnection conn = new SqliteConnection(connectionString);
                     conn.Open();
 
                     SqliteCommand cmd = null;
@@ -358,28 +285,19 @@ namespace syvelin.Storage
                     cmd.ExecuteNonQuery();
                     cmd.Connection = null;
                     conn.Close();
-                    conn = null;
                 }
                 catch (Exception e)
                 {
                     Console.WriteLine(e);
                 }
-                finally
-                {
-                    if (conn != null)
-                    {
-                        conn.Close();
-                    }
-                }
             }
 
             public static void SetFavoriteLogin(string name, bool bFavorite = true)
             {
-                SqliteConnection conn = null;
                 try
                 {
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    conn = new SqliteConnection(connectionString);
+                    using SqliteConnection conn = new SqliteConnection(connectionString);
                     conn.Open();
 
                     SqliteCommand cmd = null;
@@ -391,31 +309,22 @@ namespace syvelin.Storage
                     cmd.ExecuteNonQuery();
                     cmd.Connection = null;
                     conn.Close();
-                    conn = null;
                 }
                 catch (Exception e)
                 {
                     Console.WriteLine(e);
-                }
-                finally
-                {
-                    if (conn != null)
-                    {
-                        conn.Close();
-                    }
                 }
             }
 
             public static Login LoadLogin(string name)
             {
                 Login rtnLogin = null;
-                SqliteConnection conn = null;
                 try
                 {
                     bool isAlive = false;
 
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    conn = new SqliteConnection(connectionString);
+                    using SqliteConnection conn = new SqliteConnection(connectionString);
                     conn.Open();
                     SqliteCommand cmd = conn.CreateCommand();
                     cmd.CommandText = "SELECT HOST,USER,PASSWORD,FAVORITE FROM LOGIN WHERE NAME=@NAME";
@@ -448,7 +357,6 @@ namespace syvelin.Storage
                     reader.Close();
                     cmd.Connection = null;
                     conn.Close();
-                    conn = null;
 
                     if (isAlive)
                     {
@@ -463,26 +371,18 @@ namespace syvelin.Storage
                 {
                     Console.WriteLine(e);
                 }
-                finally
-                {
-                    if (conn != null)
-                    {
-                        conn.Close();
-                    }
-                }
                 return rtnLogin;
             }
             
             public static List<LoginResources> LoadAllLoginsResources()
             {
                 List<LoginResources> oRtnLoginResrouces = new List<LoginResources>();
-                SqliteConnection conn = null;
                 try
                 {
                     bool isAlive = false;
 
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    conn = new SqliteConnection(connectionString);
+                    using SqliteConnection conn = new SqliteConnection(connectionString);
                     conn.Open();
                     SqliteCommand cmd = conn.CreateCommand();
                     cmd.CommandText = "SELECT * FROM LOGINRESOURCES";
@@ -530,31 +430,22 @@ namespace syvelin.Storage
                     reader.Close();
                     cmd.Connection = null;
                     conn.Close();
-                    conn = null;
                 }
                 catch (Exception e)
                 {
                     Console.WriteLine(e);
-                }
-                finally
-                {
-                    if (conn != null)
-                    {
-                        conn.Close();
-                    }
                 }
                 return oRtnLoginResrouces;
             }
             public static List<Login> LoadAllLogins()
             {
                 List<Login> rtnLogins = new List<Login>();
-                SqliteConnection conn = null;
                 try
                 {
                     bool isAlive = false;
 
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    conn = new SqliteConnection(connectionString);
+                    using SqliteConnection conn = new SqliteConnection(connectionString);
                     conn.Open();
                     SqliteCommand cmd = conn.CreateCommand();
                     cmd.CommandText = "SELECT * FROM LOGIN ORDER BY FAVORITE DESC";
@@ -599,31 +490,22 @@ namespace syvelin.Storage
                     reader.Close();
                     cmd.Connection = null;
                     conn.Close();
-                    conn = null;
                 }
                 catch (Exception e)
                 {
                     Console.WriteLine(e);
-                }
-                finally
-                {
-                    if (conn != null)
-                    {
-                        conn.Close();
-                    }
                 }
                 return rtnLogins;
             }
             public static LoginResolve LoadLoginResolve(string name)
             {
                 LoginResolve rtnLoginResolve = null;
-                SqliteConnection conn = null;
                 try
                 {
                     bool isAlive = false;
 
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    conn = new SqliteConnection(connectionString);
+                    using SqliteConnection conn = new SqliteConnection(connectionString);
                     conn.Open();
                     SqliteCommand cmd = conn.CreateCommand();
                     cmd.CommandText = "SELECT DATA FROM LOGINRESOLVE WHERE NAME=@NAME";
@@ -644,7 +526,6 @@ namespace syvelin.Storage
                     reader.Close();
                     cmd.Connection = null;
                     conn.Close();
-                    conn = null;
 
                     if (isAlive)
                     {
@@ -659,23 +540,15 @@ namespace syvelin.Storage
                 {
                     Console.WriteLine(e);
                 }
-                finally
-                {
-                    if (conn != null)
-                    {
-                        conn.Close();
-                    }
-                }
                 return rtnLoginResolve;
             }
 
             public static void SaveLocalDbMd5(LocalDbMb5 localDbMd5)
             {
-                SqliteConnection conn = null;
                 try
                 {
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    conn = new SqliteConnection(connectionString);
+                    using SqliteConnection conn = new SqliteConnection(connectionString);
                     conn.Open();
 
                     SqliteCommand cmd = null;
@@ -688,30 +561,21 @@ namespace syvelin.Storage
                     cmd.ExecuteNonQuery();
                     cmd.Connection = null;
                     conn.Close();
-                    conn = null;
                 }
                 catch (Exception e)
                 {
                     Console.WriteLine(e);
                 }
-                finally
-                {
-                    if (conn != null)
-                    {
-                        conn.Close();
-                    }
-                }
             }
             public static LocalDbMb5 LoadLocalDbMd5(string strSerialServer)
             {
                 LocalDbMb5 rtnLocalDbMd5 = null;
-                SqliteConnection conn = null;
                 try
                 {
                     bool isAlive = false;
 
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    conn = new SqliteConnection(connectionString);
+                    using SqliteConnection conn = new SqliteConnection(connectionString);
                     conn.Open();
                     SqliteCommand cmd = conn.CreateCommand();
                     cmd.CommandText = "SELECT MD5 FROM LOCALDBMD5 WHERE SERVER=@SERVER";
@@ -726,7 +590,6 @@ namespace syvelin.Storage
                     reader.Close();
                     cmd.Connection = null;
                     conn.Close();
-                    conn = null;
 
                     if (isAlive)
                     {
@@ -741,22 +604,14 @@ namespace syvelin.Storage
                 {
                     Console.WriteLine(e);
                 }
-                finally
-                {
-                    if (conn != null)
-                    {
-                        conn.Close();
-                    }
-                }
                 return rtnLocalDbMd5;
             }
             public static void DeleteLocalDbMd5(string strSerialServer)
             {
-                SqliteConnection conn = null;
                 try
                 {
                     string connectionString = "Data Source=" + _S_PATH_DB;
-                    conn = new SqliteConnection(connectionString);
+                    using SqliteConnection conn = new SqliteConnection(connectionString);
                     conn.Open();
 
                     SqliteCommand cmd = null;
@@ -768,18 +623,10 @@ namespace syvelin.Storage
                     cmd.ExecuteNonQuery();
                     cmd.Connection = null;
                     conn.Close();
-                    conn = null;
                 }
                 catch (Exception e)
                 {
                     Console.WriteLine(e);
-                }
-                finally
-                {
-                    if (conn != null)
-                    {
-                        conn.Close();
-                    }
                 }
             }
 
